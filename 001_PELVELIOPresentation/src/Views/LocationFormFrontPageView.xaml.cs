@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace PELVELIO.Presentation.Views
+{
+    public partial class LocationFormFrontPageView : UserControl
+    {
+        public LocationFormFrontPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

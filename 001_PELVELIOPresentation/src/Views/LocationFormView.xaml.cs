@@ -1,0 +1,10 @@
+namespace PELVELIO.Presentation.Views
+{
+    public partial class LocationFormView : ViewBase
+    {
+        public LocationFormView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Castle.ActiveRecord;
+using PELVELIO.Domain.Models;
+
+namespace PELVELIO.Domain.Import
+{
+    public class IndividualsMapper : AbstractMapper
+    {
+        public override void MapDataTable(DataTable table, Func<int, bool> reportProgress)
+        {
+            var existingIndividuals = Individual.FindAll();
+            foreach (DataRow column in table.Rows)
+            {
+                if(!reportProgress(1))
+                {
+                    break;
+                }
+
+                if(HasParticipationInstitute(column))
+                {
+                    var legacyId = column[0] as string;
+                    if(existingIndividuals.Count(x=>x.LegacyId == legacyId) == 0)
+                    {
+                        CreateIndividual(column);
+                    }
+                }
+            }
+        }
+
+        private bool HasParticipationInstitute(DataRow column)
+        {
+            for (int i = 1; i < 26; i++)
+            {
+                if (ParseBoolean(column[16 + i]))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private void CreateIndividual(DataRow column)
+        {
+            var locationId = (string) column[1];
+            var location = GetLocationFromCacheOrDb(locationId);
+
+            var individual = new Individual
+                                {
+                                    Location = location as Locality,
+                                    GivenName = column[4] as string,
+                                    FamilyName = column[5] as string,
+                                    Gender = column[6] as string,
+                                    DateOfBirth = CreateDate(column[8] as string, column[9] as string, column[10] as string),
+                                    Enrolled = true,
+                                    Address = column[15] as string,
+                                    PrimaryPhone = column[42] as string,
+                                    Email = column[44] as string,
+                                    LegacyId = column[0] as string
+                                };
+            if(individual.IsValid())
+            {
+                individual.Create();
+                CreateActivityParticipations(individual, column);
+            }
+            else
+            {
+                var prop = individual.GetType().GetProperty("Email");
+                if (individual.PropertiesValidationErrorMessages.Count == 1  && individual.PropertiesValidationErrorMessages.Contains(prop))
+                {
+                    individual.Email = null;
+                    individual.Create();
+                    CreateActivityParticipations(individual, column);
+                }
+            }
+        }
+
+        private void CreateActivityParticipations(Individual individual, DataRow column)
+        {
+            for (int i = 1; i < 9; i++)
+            {
+                if (ParseBoolean(column[16 + i]))
+                {
+                    var activityParticipation = new ActivityParticipation();
+                    activityParticipation.Individual = individual;
+                    activityParticipation.ActivityType = _books.Where(x=>x.Level == i.ToString()).First();
+                    activityParticipation.IsCompleted = true;
+                    activityParticipation.Create();
+                }
+            }  
+        }
+
+        private readonly Dictionary<string, Geography> _geoCache = new Dictionary<string, Geography>();
+
+        private readonly ActivityType[] _books =  ActivityType.GetAllRuhiBooks();
+        private Geography GetLocationFromCacheOrDb(string locationId)
+        {
+            Geography location;
+            if(!_geoCache.TryGetValue(locationId, out location))
+            {
+                location = Geography.FindByLegacyId(locationId);               
+                _geoCache.Add(locationId, location);
+            }
+            return location;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace PELVELIO.Domain
+{
+    public class LocationNotEmptyException : Exception
+    {
+        public LocationNotEmptyException()
+        {
+        }
+    }
+}

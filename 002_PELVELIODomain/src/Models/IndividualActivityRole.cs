@@ -1,0 +1,8 @@
+namespace PELVELIO.Domain.Models
+{
+    public enum IndividualActivityRole
+    {
+        Participant,
+        Facilitator
+    }
+}

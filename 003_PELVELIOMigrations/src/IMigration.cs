@@ -1,0 +1,7 @@
+namespace PELVELIO.Migrations
+{
+    public interface IMigration
+    {
+        void Run();
+    }
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using PELVELIO.Domain.Models;
+
+namespace PELVELIO.Reporting.ReportObjects.Impl
+{
+    public class IndividualHRDReportObject : IIndividualHRDReportObject
+    {
+        private readonly Individual _individual;
+        private readonly Locality _locality;
+
+        public IndividualHRDReportObject(Individual individual, ReportParameters p)
+        {
+            _individual = individual;
+            _locality = _individual.Location;
+        }
+
+        #region IIndividualHRDReportObject Members
+
+        public string NationalCommunity
+        {
+            get { return _locality.NationalCommunityName; }
+        }
+
+        public string Region
+        {
+            get { return _locality.RegionName; }
+        }
+
+        public string Cluster
+        {
+            get { return _locality.ClusterName; }
+        }
+
+        public string Locality
+        {
+            get { return _locality.Name; }
+        }
+
+        public string Name
+        {
+            get { return _individual.FullName; }
+        }
+
+        public int Age
+        {
+            get { return _individual.Age; }
+        }
+
+        public bool? IsBahai
+        {
+            get { return _individual.Enrolled; }
+        }
+
+        public int HasCCLevel1
+        {
+            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "1"); }
+        }
+
+
+        public int HasCCLevel2
+        {
+            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "2"); }
+        }
+
+
+        public int HasCCLevel3
+        {
+            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "3"); }
+        }
+
+
+        public int HasCCLevel4
+        {
+            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "4"); }
+        }
+
+
+        public int HasCCLevel5
+        {
+            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "5"); }
+        }
+
+
+        public int HasCCLevel6
+        {
+            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "6"); }
+        }
+
+        public int HasJYGLevel1
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "1"); }
+        }
+
+
+        public int HasJYGLevel2
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "2"); }
+        }
+
+
+        public int HasJYGLevel3
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "3"); }
+        }
+
+
+        public int HasJYGLevel4
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "4"); }
+        }
+
+
+        public int HasJYGLevel5
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "5"); }
+        }
+
+
+        public int HasJYGLevel6
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "6"); }
+        }
+
+
+        public int HasJYGLevel7
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "7"); }
+        }
+
+
+        public int HasJYGLevel8
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "8"); }
+        }
+
+
+        public int HasJYGLevel9
+        {
+            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "9"); }
+        }
+
+
+        public int HasSCLevel1
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "1"); }
+        }
+
+
+        public int HasSCLevel2
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "2"); }
+        }
+
+
+        public int HasSCLevel3
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "3"); }
+        }
+
+
+        public int HasSCLevel4
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "4"); }
+        }
+
+
+        public int HasSCLevel5
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "5"); }
+        }
+
+
+        public int HasSCLevel6
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "6"); }
+        }
+
+
+        public int HasSCLevel7
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "7"); }
+        }
+
+
+        public int HasSCLevel8
+        {
+            get { return HasLevel(ActivityCategoryId.StudyCircles, "8"); }
+        }
+        #endregion
+
+        private int HasLevel(ActivityCategoryId activityCategory, string level)
+        {                     
+            var completedActivities =
+                from p in _individual.Participation
+                where p.IsCompleted && p.ActivityType.Level == level && p.ActivityType.Category.Id == activityCategory
+                select p;           
+            
+            var activeActivities = 
+                from p in _individual.Participation 
+                where !p.IsCompleted && !p.IsDropped && p.ActivityType.Level == level && p.ActivityType.Category.Id == activityCategory
+                select p;
+
+            if (completedActivities.Count() > 0)
+                return 1;
+            else if (activeActivities.Count() > 0)
+                return 2;
+            else
+                return 0;
+        }
+    }
+}

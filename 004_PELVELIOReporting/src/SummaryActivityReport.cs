@@ -1,0 +1,37 @@
+using PELVELIO.Domain.Models;
+using PELVELIO.Reporting.Resources;
+
+namespace PELVELIO.Reporting
+{
+    public class SummaryActivityReport : LocalityBasedReport
+    {
+        public SummaryActivityReport(ActivityCategoryId categoryId)
+        {
+            ReportObjectType = typeof(ReportObjects.ISummaryActivityReportObject);
+            ReportPath = "Reports.SummaryActivityReport.rdlc";
+            this.ReportingPeriodOptions = ReportingPeriodOption.Current | ReportingPeriodOption.Snapshot;
+            var p = new ReportParameters();
+            p.ActivityCategoryId = categoryId;
+            this.Parameters = p;
+        }
+
+        public override string DisplayName
+        {
+            get
+            {
+                var p = Parameters;
+                switch (p.ActivityCategoryId)
+                {
+                    case ActivityCategoryId.StudyCircles:
+                        return ReportingResources.OngoingStudyCircles;
+                    case ActivityCategoryId.JuniorYouthGroups:
+                        return ReportingResources.OngoingJuniorYouthGroups;
+                    case ActivityCategoryId.ChildrensClasses:
+                        return ReportingResources.OngoingChildrensClasses;
+                    default:
+                        return null;
+                }
+            }
+        }
+    }
+}
