@@ -9,6 +9,7 @@ using Lucene.Net.Documents;
 using Lucene.Net.Index;
 using Lucene.Net.Search;
 using Lucene.Net.Store;
+using Lucene.Net.Util;
 using NHibernate;
 using NHibernate.Cfg;
 using NHibernate.Search;
@@ -116,16 +117,16 @@ namespace PELVELIO.Domain
             if (!indexFolder.Exists)
             {
                 disablePopulateIndex = true;
-                var fsDirectory = FSDirectory.GetDirectory(indexPath, true);
+                var fsDirectory = FSDirectory.Open(indexPath);
                 try
                 {
-                    var writer = new IndexWriter(fsDirectory, new StandardAnalyzer(), true);
+                    var writer = new IndexWriter(fsDirectory, new IndexWriterConfig(LuceneVersion.LUCENE_48, new StandardAnalyzer(LuceneVersion.LUCENE_48)) { OpenMode = OpenMode.CREATE });
 
-                    writer.Close();
+                    writer.Dispose();
                 }
                 finally
                 {
-                    fsDirectory.Close();
+                    fsDirectory.Dispose();
                 }
             }
 
@@ -175,7 +176,7 @@ namespace PELVELIO.Domain
                 foreach (var directoryProvider in directoryProviders)
                 {
                     IndexWriter writer = ws.GetIndexWriter(directoryProvider);
-                    writer.Optimize();
+                    writer.ForceMerge(1);
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace PELVELIO.Domain.Import
             var view = table.DefaultView;
             view.Sort = "2, 3, 4, 5";
 
-            var geographies = Geography.FindAll();
+            var geographies = ActiveRecordBase<Geography>.FindAll();
             foreach (DataRowView row in view)
             {
                 if (!reportProgress(1))

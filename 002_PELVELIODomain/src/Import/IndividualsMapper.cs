@@ -11,7 +11,7 @@ namespace PELVELIO.Domain.Import
     {
         public override void MapDataTable(DataTable table, Func<int, bool> reportProgress)
         {
-            var existingIndividuals = Individual.FindAll();
+            var existingIndividuals = ActiveRecordBase<Individual>.FindAll();
             foreach (DataRow column in table.Rows)
             {
                 if(!reportProgress(1))
@@ -94,7 +94,7 @@ namespace PELVELIO.Domain.Import
 
         private readonly Dictionary<string, Geography> _geoCache = new Dictionary<string, Geography>();
 
-        private readonly ActivityType[] _books =  ActivityType.GetAllRuhiBooks();
+        private readonly ActivityType[] _books =  ActivityType.GetAllRuhiBooks().ToArray();
         private Geography GetLocationFromCacheOrDb(string locationId)
         {
             Geography location;

@@ -409,7 +409,7 @@ namespace PELVELIO.Domain.Models
                   from ActivitySeries series
                   left join series.Type type
                   where geography_id = ? and type.Category.Id != ?";
-            SimpleQuery<ActivitySeries> qry = new SimpleQuery<ActivitySeries>(hql, location.Id, Domain.ActivityCategoryId.JuniorYouthGroupBook);
+            SimpleQuery<ActivitySeries> qry = new SimpleQuery<ActivitySeries>(hql, location.Id, ActivityCategoryId.JuniorYouthGroupBook);
             return qry.Execute();
         }
 

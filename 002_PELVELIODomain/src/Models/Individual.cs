@@ -14,7 +14,7 @@ using System.Linq;
 using Castle.ActiveRecord;
 using Castle.Components.Validator;
 using PELVELIO.Domain.Properties;
-using PELVELIO.Domain.QueryModels;
+using Castle.ActiveRecord.Queries;
 using NHibernate.Search.Attributes;
 #endregion
 

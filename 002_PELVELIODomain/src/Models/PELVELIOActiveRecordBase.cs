@@ -7,6 +7,7 @@ using Castle.ActiveRecord;
 using Castle.ActiveRecord.Queries;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.QueryParsers;
+using Lucene.Net.QueryParsers.Classic;
 using Lucene.Net.Search;
 using NHibernate;
 using NHibernate.Criterion;
@@ -61,8 +62,8 @@ namespace PELVELIO.Domain.Models
     
       string searchQuery = BuildQueryString(searchString, searchProperties);
 
-      QueryParser parser = new QueryParser(searchQuery, new StandardAnalyzer());
-      parser.SetAllowLeadingWildcard(true);
+      QueryParser parser = new QueryParser(Lucene.Net.Util.LuceneVersion.LUCENE_48, searchQuery, new StandardAnalyzer(Lucene.Net.Util.LuceneVersion.LUCENE_48));
+      parser.AllowLeadingWildcard = true;
 
       Query hibQuery = parser.Parse(searchQuery);
 
@@ -82,7 +83,7 @@ namespace PELVELIO.Domain.Models
         var unordered = fullQuery.List<T>();
         returnedResult = unordered.OrderBy(x => pi.GetValue(x, null)).ToArray();
       }
-      catch (BooleanQuery.TooManyClauses)
+      catch (BooleanQuery.TooManyClausesException)
       {
       }
       #endregion
@@ -149,7 +150,7 @@ namespace PELVELIO.Domain.Models
         if (token.Contains("'") || token.Contains("-"))
           token = string.Format(@"""{0}""", token);
         // wildcard each unfinished not-quoted search tokens, e.g. hous should find household
-        if (token[0] != '\\' && !token.Contains('"') && !StandardAnalyzer.STOP_WORDS.Contains(token))
+        if (token[0] != '\\' && !token.Contains('"') && !StandardAnalyzer.STOP_WORDS_SET.Contains(token))
           token = string.Format("*{0}*~", token);
 
         searchReturn.Add(token);
