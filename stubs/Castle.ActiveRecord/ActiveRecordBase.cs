@@ -43,11 +43,6 @@ namespace Castle.ActiveRecord
             Run(s => s.Save(this), false);
         }
 
-        public virtual void CreateAndFlush()
-        {
-            Run(s => s.Save(this), true);
-        }
-
         public virtual void Save()
         {
             Run(s => s.SaveOrUpdate(this), false);
@@ -56,16 +51,6 @@ namespace Castle.ActiveRecord
         public virtual void SaveAndFlush()
         {
             Run(s => s.SaveOrUpdate(this), true);
-        }
-
-        public virtual void Update()
-        {
-            Run(s => s.Update(this), false);
-        }
-
-        public virtual void UpdateAndFlush()
-        {
-            Run(s => s.Update(this), true);
         }
 
         public virtual void Delete()
@@ -140,20 +125,20 @@ namespace Castle.ActiveRecord
 
         public static T Find(object id)
         {
-            var found = TryFind(id);
+            var found = Get(id);
             if (found == null)
                 throw new NotFoundException(string.Format("Could not find {0} with id {1}", typeof(T).Name, id));
             return found;
         }
 
-        public static T TryFind(object id)
+        private static T Get(object id)
         {
             return Execute(s => s.Get<T>(id));
         }
 
         public static bool Exists<PkType>(PkType id)
         {
-            return TryFind(id) != null;
+            return Get(id) != null;
         }
     }
 

@@ -119,11 +119,6 @@ namespace Castle.ActiveRecord
     {
         internal static SessionFactoryHolder Holder { get; private set; }
 
-        public static bool IsInitialized
-        {
-            get { return Holder != null; }
-        }
-
         public static void Initialize(Assembly assembly, IConfigurationSource source)
         {
             if (Holder != null) throw new InvalidOperationException("ActiveRecord was already initialized");

@@ -91,11 +91,6 @@ namespace Castle.ActiveRecord
             _rollBack = true;
         }
 
-        public void VoteCommit()
-        {
-            _rollBack = false;
-        }
-
         protected override void OnSessionOpened(ISession session)
         {
             _transaction = session.BeginTransaction();

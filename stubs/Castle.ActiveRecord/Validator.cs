@@ -116,22 +116,7 @@ namespace Castle.Components.Validator
     {
         private readonly List<KeyValuePair<string, string>> _errors = new List<KeyValuePair<string, string>>();
 
-        public int ErrorsCount
-        {
-            get { return _errors.Count; }
-        }
-
-        public bool HasError
-        {
-            get { return _errors.Count > 0; }
-        }
-
-        public string[] ErrorMessages
-        {
-            get { return _errors.Select(e => e.Value).ToArray(); }
-        }
-
-        public IEnumerable<KeyValuePair<string, string>> Errors
+        internal IEnumerable<KeyValuePair<string, string>> Errors
         {
             get { return _errors; }
         }

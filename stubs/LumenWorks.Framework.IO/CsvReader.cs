@@ -36,11 +36,6 @@ namespace LumenWorks.Framework.IO.Csv
             }
         }
 
-        public string[] GetFieldHeaders()
-        {
-            return _headers ?? new string[0];
-        }
-
         public IEnumerator<string[]> GetEnumerator()
         {
             while (true)
