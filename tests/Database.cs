@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Castle.ActiveRecord;
 using PELVELIO.Domain;
+using PELVELIO.Domain.Models;
 using StructureMap;
 using Xunit;
 
@@ -48,6 +50,54 @@ namespace PELVELIO.Tests
             bool restored;
             Initializer.InitializePersistenceLayer(out restored);
             return restored;
+        }
+
+        /// <summary>Starts as the program does, then builds the index as the program does next.</summary>
+        protected void StartWithIndex()
+        {
+            Start();
+            // A new process starts without listeners; the tests start several times in one.
+            typeof(IndexManager).GetProperty("ListenersInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false, null);
+            IndexManager.InitializeIndex(false);
+        }
+
+        protected NationalCommunity Nation;
+        protected Region Region;
+        protected Cluster Cluster;
+        protected Locality Locality;
+
+        protected void CreateLocations()
+        {
+            Nation = new NationalCommunity { Name = "Nation" };
+            Nation.Create();
+            Region = new Region { Name = "North", Parent = Nation };
+            Region.Create();
+            Cluster = new Cluster { Name = "Lakes", Parent = Region };
+            Cluster.Create();
+            Locality = NewLocality("Springfield", Cluster);
+        }
+
+        protected static Locality NewLocality(string name, Cluster cluster)
+        {
+            var locality = new Locality { Name = name, Parent = cluster };
+            locality.Create();
+            return locality;
+        }
+
+        protected static Individual NewIndividual(string given, string family, Locality locality, int age = 30)
+        {
+            var individual = new Individual { GivenName = given, FamilyName = family, Gender = "F", Location = locality, DateOfBirth = DateTime.Today.AddYears(-age).AddDays(-1) };
+            individual.Create();
+            return individual;
+        }
+
+        protected static ActivitySeries NewStudyCircle(Locality locality, int book, params Individual[] participants)
+        {
+            var circle = new ActivitySeries { Type = ActivityType.GetRuhiBook(book), Location = locality, StartDate = DateTime.Today.AddMonths(-2) };
+            string error;
+            foreach (var participant in participants) circle.AddParticipant(participant, out error);
+            circle.Create();
+            return circle;
         }
 
         public virtual void Dispose()

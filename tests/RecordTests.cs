@@ -11,44 +11,10 @@ namespace PELVELIO.Tests
 {
     public class RecordTests : DatabaseTest
     {
-        protected NationalCommunity Nation;
-        protected Region Region;
-        protected Cluster Cluster;
-        protected Locality Locality;
-
         public RecordTests()
         {
             Start();
-            Nation = new NationalCommunity { Name = "Nation" };
-            Nation.Create();
-            Region = new Region { Name = "North", Parent = Nation };
-            Region.Create();
-            Cluster = new Cluster { Name = "Lakes", Parent = Region };
-            Cluster.Create();
-            Locality = NewLocality("Springfield", Cluster);
-        }
-
-        protected static Locality NewLocality(string name, Cluster cluster)
-        {
-            var locality = new Locality { Name = name, Parent = cluster };
-            locality.Create();
-            return locality;
-        }
-
-        protected static Individual NewIndividual(string given, string family, Locality locality, int age = 30)
-        {
-            var individual = new Individual { GivenName = given, FamilyName = family, Gender = "F", Location = locality, DateOfBirth = DateTime.Today.AddYears(-age).AddDays(-1) };
-            individual.Create();
-            return individual;
-        }
-
-        protected static ActivitySeries NewStudyCircle(Locality locality, int book, params Individual[] participants)
-        {
-            var circle = new ActivitySeries { Type = ActivityType.GetRuhiBook(book), Location = locality, StartDate = DateTime.Today.AddMonths(-2) };
-            string error;
-            foreach (var participant in participants) circle.AddParticipant(participant, out error);
-            circle.Create();
-            return circle;
+            CreateLocations();
         }
 
         private static string FirstMessage(ActiveRecordValidationBase model, string property)

@@ -32,6 +32,7 @@ namespace PELVELIO.Domain
         {
             var dataPaths = ObjectFactory.GetInstance<IDataPaths>();
             var indexFolder = new DirectoryInfo(dataPaths.IndexFolderPath);
+            InititalizeIndexListeners();
             if (SchemaInfo.GetRebuildIndex() || force)
             {
                 if (indexFolder.Exists)
@@ -45,8 +46,6 @@ namespace PELVELIO.Domain
             {
                 indexFolder.Create();
             }
-
-            InititalizeIndexListeners();
 
             InitializeIndex<Geography>(dataPaths.IndexFolderPath);
             InitializeIndex<NationalCommunity>(dataPaths.IndexFolderPath);

@@ -145,9 +145,10 @@ namespace Castle.ActiveRecord
             var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, scriptFileName);
             var script = File.ReadAllText(path);
             var statements = script.Contains(";") ? script.Split(';') : Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
-            using (var session = Holder.OpenSession())
+            // A connection of the configuration's own: the session factory is built only when records are first used.
+            using (var provider = NHibernate.Connection.ConnectionProviderFactory.NewConnectionProvider(Holder.GetConfiguration(null).Properties))
+            using (var connection = provider.GetConnection())
             {
-                var connection = session.Connection;
                 foreach (var statement in statements)
                 {
                     if (statement.Trim().Length == 0) continue;

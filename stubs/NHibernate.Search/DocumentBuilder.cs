@@ -9,6 +9,8 @@ namespace NHibernate.Search.Engine
 {
     public static class DocumentBuilder
     {
+        /// <summary>Holds the class of the object and each indexed class above it, so that a search or purge
+        /// for a class also takes its subclasses.</summary>
         public const string ClassField = "_hibernate_class";
         public const string IdField = "_id";
         private const int EmbeddingDepth = 3;
@@ -31,7 +33,8 @@ namespace NHibernate.Search.Engine
         public static Document Build(object entity)
         {
             var document = new Document();
-            document.Add(new StringField(ClassField, ClassOf(entity).FullName, Field.Store.YES));
+            for (var type = ClassOf(entity); IndexRoot(type) != null; type = type.BaseType)
+                document.Add(new StringField(ClassField, type.FullName, Field.Store.YES));
             document.Add(new StringField(IdField, GetId(entity).ToString(), Field.Store.YES));
             AddFields(document, entity, "", EmbeddingDepth);
             return document;
