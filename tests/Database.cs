@@ -53,12 +53,13 @@ namespace PELVELIO.Tests
         }
 
         /// <summary>Starts as the program does, then builds the index as the program does next.</summary>
-        protected void StartWithIndex()
+        protected bool StartWithIndex()
         {
-            Start();
+            var restored = Start();
             // A new process starts without listeners; the tests start several times in one.
             typeof(IndexManager).GetProperty("ListenersInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false, null);
             IndexManager.InitializeIndex(false);
+            return restored;
         }
 
         protected NationalCommunity Nation;
