@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
-using PELVELIO.Domain.Reports;
 using PELVELIO.Reporting.Utility;
 
 namespace PELVELIO.Reporting

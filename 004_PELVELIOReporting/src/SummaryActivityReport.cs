@@ -22,11 +22,11 @@ namespace PELVELIO.Reporting
                 var p = Parameters;
                 switch (p.ActivityCategoryId)
                 {
-                    case ActivityCategoryId.StudyCircles:
+                    case ActivityCategoryId.StudyCircle:
                         return ReportingResources.OngoingStudyCircles;
-                    case ActivityCategoryId.JuniorYouthGroups:
+                    case ActivityCategoryId.JuniorYouthGroup:
                         return ReportingResources.OngoingJuniorYouthGroups;
-                    case ActivityCategoryId.ChildrensClasses:
+                    case ActivityCategoryId.ChildrensClass:
                         return ReportingResources.OngoingChildrensClasses;
                     default:
                         return null;

@@ -21,7 +21,7 @@ namespace PELVELIO.Reporting
             // Constant parameters
             Parameters = new ReportParameters
             {
-                ActivityCategoryId = ActivityCategoryId.StudyCircles
+                ActivityCategoryId = ActivityCategoryId.StudyCircle
             };
         }
 

@@ -195,7 +195,7 @@ namespace PELVELIO.Presentation.ViewModels {
             get {
                 return SelectedReport == null ? false : 
                        ( SelectedReport.LocalizedReport.ReportingPeriodOptions &
-                       ReportingPeriodOption.CurrentDate ) == ReportingPeriodOption.CurrentDate;
+                       ReportingPeriodOption.Current ) == ReportingPeriodOption.Current;
             }
         }
 
@@ -203,7 +203,7 @@ namespace PELVELIO.Presentation.ViewModels {
             get {
                 return SelectedReport == null ? false :
                        ( SelectedReport.LocalizedReport.ReportingPeriodOptions &
-                       ReportingPeriodOption.StartDate ) == ReportingPeriodOption.StartDate;
+                       ReportingPeriodOption.Snapshot ) == ReportingPeriodOption.Snapshot;
             }
         }
 
@@ -211,7 +211,7 @@ namespace PELVELIO.Presentation.ViewModels {
             get {
                 return SelectedReport == null ? false :
                        ( SelectedReport.LocalizedReport.ReportingPeriodOptions &
-                       ReportingPeriodOption.StartAndEndDate ) == ReportingPeriodOption.StartAndEndDate;
+                       ReportingPeriodOption.DateRange ) == ReportingPeriodOption.DateRange;
 
             }
         }
@@ -236,28 +236,28 @@ namespace PELVELIO.Presentation.ViewModels {
         #region Helper Properties
         public bool IsReportingByCurrentDate {
             get {
-                return SelectedReportingPeriod == ReportingPeriodOption.CurrentDate;
+                return SelectedReportingPeriod == ReportingPeriodOption.Current;
             }
             set {
-                SelectedReportingPeriod = value ? ReportingPeriodOption.CurrentDate : SelectedReportingPeriod;
+                SelectedReportingPeriod = value ? ReportingPeriodOption.Current : SelectedReportingPeriod;
             }
         }
 
         public bool IsReportingByStartDate {
             get {
-                return SelectedReportingPeriod == ReportingPeriodOption.StartDate;
+                return SelectedReportingPeriod == ReportingPeriodOption.Snapshot;
             }
             set {
-                SelectedReportingPeriod = value ? ReportingPeriodOption.StartDate : SelectedReportingPeriod;
+                SelectedReportingPeriod = value ? ReportingPeriodOption.Snapshot : SelectedReportingPeriod;
             }
         }
 
         public bool IsReportingByStartAndEndDate {
             get {
-                return SelectedReportingPeriod == ReportingPeriodOption.StartAndEndDate;
+                return SelectedReportingPeriod == ReportingPeriodOption.DateRange;
             }
             set {
-                SelectedReportingPeriod = value ? ReportingPeriodOption.StartAndEndDate : SelectedReportingPeriod;
+                SelectedReportingPeriod = value ? ReportingPeriodOption.DateRange : SelectedReportingPeriod;
             }
         }
 
@@ -364,11 +364,11 @@ namespace PELVELIO.Presentation.ViewModels {
             SelectedGeographicLevel = _geographicLevelOptions.First( x => x == GeographyType.Cluster );
             if( SelectedReport != null ) {
                 if( CanReportByCurrentDate ){
-                    SelectedReportingPeriod = ReportingPeriodOption.CurrentDate;
+                    SelectedReportingPeriod = ReportingPeriodOption.Current;
                 } else if( CanReportByStartDate ) {
-                    SelectedReportingPeriod = ReportingPeriodOption.StartDate;
+                    SelectedReportingPeriod = ReportingPeriodOption.Snapshot;
                 } else {
-                    SelectedReportingPeriod = ReportingPeriodOption.StartAndEndDate;
+                    SelectedReportingPeriod = ReportingPeriodOption.DateRange;
                 }
             }
         }

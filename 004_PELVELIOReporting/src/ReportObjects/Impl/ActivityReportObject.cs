@@ -29,7 +29,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
                                 facilitators.First(f => f.IsPrimary).Individual;
             }
 
-            if (_categoryId == ActivityCategoryId.JuniorYouthGroups)
+            if (_categoryId == ActivityCategoryId.JuniorYouthGroup)
             {
                 var completedBooks = from subActivity in _activitySeries.Children
                                     where subActivity.IsCompleted
@@ -86,7 +86,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
         public string Book
         {
             get {
-                return _categoryId == ActivityCategoryId.JuniorYouthGroups 
+                return _categoryId == ActivityCategoryId.JuniorYouthGroup 
                     ? _currentBook 
                     : _activitySeries.Type.Level; }
         }

@@ -54,138 +54,138 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
 
         public int HasCCLevel1
         {
-            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "1"); }
+            get { return HasLevel(ActivityCategoryId.ChildrensClass, "1"); }
         }
 
 
         public int HasCCLevel2
         {
-            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "2"); }
+            get { return HasLevel(ActivityCategoryId.ChildrensClass, "2"); }
         }
 
 
         public int HasCCLevel3
         {
-            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "3"); }
+            get { return HasLevel(ActivityCategoryId.ChildrensClass, "3"); }
         }
 
 
         public int HasCCLevel4
         {
-            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "4"); }
+            get { return HasLevel(ActivityCategoryId.ChildrensClass, "4"); }
         }
 
 
         public int HasCCLevel5
         {
-            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "5"); }
+            get { return HasLevel(ActivityCategoryId.ChildrensClass, "5"); }
         }
 
 
         public int HasCCLevel6
         {
-            get { return HasLevel(ActivityCategoryId.ChildrensClasses, "6"); }
+            get { return HasLevel(ActivityCategoryId.ChildrensClass, "6"); }
         }
 
         public int HasJYGLevel1
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "1"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "1"); }
         }
 
 
         public int HasJYGLevel2
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "2"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "2"); }
         }
 
 
         public int HasJYGLevel3
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "3"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "3"); }
         }
 
 
         public int HasJYGLevel4
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "4"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "4"); }
         }
 
 
         public int HasJYGLevel5
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "5"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "5"); }
         }
 
 
         public int HasJYGLevel6
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "6"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "6"); }
         }
 
 
         public int HasJYGLevel7
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "7"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "7"); }
         }
 
 
         public int HasJYGLevel8
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "8"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "8"); }
         }
 
 
         public int HasJYGLevel9
         {
-            get { return HasLevel(ActivityCategoryId.JuniorYouthBooks, "9"); }
+            get { return HasLevel(ActivityCategoryId.JuniorYouthGroupBook, "9"); }
         }
 
 
         public int HasSCLevel1
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "1"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "1"); }
         }
 
 
         public int HasSCLevel2
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "2"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "2"); }
         }
 
 
         public int HasSCLevel3
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "3"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "3"); }
         }
 
 
         public int HasSCLevel4
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "4"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "4"); }
         }
 
 
         public int HasSCLevel5
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "5"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "5"); }
         }
 
 
         public int HasSCLevel6
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "6"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "6"); }
         }
 
 
         public int HasSCLevel7
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "7"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "7"); }
         }
 
 
         public int HasSCLevel8
         {
-            get { return HasLevel(ActivityCategoryId.StudyCircles, "8"); }
+            get { return HasLevel(ActivityCategoryId.StudyCircle, "8"); }
         }
         #endregion
 

@@ -17,8 +17,8 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
             _locality = locality;
             _categoryId = parameters.ActivityCategoryId;
 
-            if (_categoryId == ActivityCategoryId.JuniorYouthGroups)
-                _categoryId = ActivityCategoryId.JuniorYouthBooks;
+            if (_categoryId == ActivityCategoryId.JuniorYouthGroup)
+                _categoryId = ActivityCategoryId.JuniorYouthGroupBook;
 
             SimpleQuery<ActivitySeries> query;
             if (parameters.ReportingPeriod == ReportingPeriodOption.Current)
@@ -84,7 +84,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
             foreach (ActivitySeries activity in filtered)
             {
 
-                if (_categoryId == ActivityCategoryId.JuniorYouthBooks)
+                if (_categoryId == ActivityCategoryId.JuniorYouthGroupBook)
                     levelGroupCount += activity.Parent.TotalParticipantCount; // Because we ask for book 5, 7 or 8 only we must go one up to get the participant count
                 else
                     levelGroupCount += activity.TotalParticipantCount;

@@ -26,13 +26,13 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
 
             switch (parameters.ActivityCategoryId)
             {
-                case ActivityCategoryId.StudyCircles:
+                case ActivityCategoryId.StudyCircle:
                     bookLevel = 7;
                     break;
-                case ActivityCategoryId.JuniorYouthGroups:
+                case ActivityCategoryId.JuniorYouthGroup:
                     bookLevel = 5;
                     break;
-                case ActivityCategoryId.ChildrensClasses:
+                case ActivityCategoryId.ChildrensClass:
                     bookLevel = 3;
                     break;
             }
@@ -55,7 +55,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
                          and participation.ActivityType.Level = ?
                          and participation.ActivityType.Category.Id = ?
                          and participation.IsCompleted = true",
-                         locality, bookLevel, ActivityCategoryId.StudyCircles);
+                         locality, bookLevel, ActivityCategoryId.StudyCircle);
             }
             else
             {
@@ -80,7 +80,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
                          and participation.ActivityType.Category.Id = ?
                          and participation.IsCompleted = true
                          and (participation.DateCompleted=null or participation.DateCompleted<=?)",
-                         locality, bookLevel, ActivityCategoryId.StudyCircles, parameters.StartDate);
+                         locality, bookLevel, ActivityCategoryId.StudyCircle, parameters.StartDate);
             }
 
             _activities = activityQuery.Execute();
