@@ -91,6 +91,18 @@ namespace PELVELIO.Tests
         }
 
         [Fact]
+        public void PurgedIndexFindsNothingUntilItIsBuiltAgain()
+        {
+            IndexManager.OptimizeIndex();
+            IndexManager.PurgeIndex();
+            Assert.Empty(Individual.FindByName("john"));
+            Assert.Empty(Geography.FindByName(GeographyType.Locality, "spring"));
+
+            IndexManager.InitializeIndex(true);
+            Assert.Equal(new[] { "John" }, Names(Individual.FindByName("john")));
+        }
+
+        [Fact]
         public void RebuildIndexFlagRebuildsTheIndexFromTheDatabase()
         {
             SchemaInfo.SetRebuildIndex(true);
