@@ -40,7 +40,7 @@ namespace System.Data.SqlServerCe
 
         public override string ServerVersion
         {
-            get { return "3.5"; }
+            get { return Inner == null ? null : Inner.ServerVersion; }
         }
 
         public override ConnectionState State
@@ -83,12 +83,12 @@ namespace System.Data.SqlServerCe
 
         public new SqlCeTransaction BeginTransaction()
         {
-            return (SqlCeTransaction)BeginDbTransaction(IsolationLevel.ReadCommitted);
+            return (SqlCeTransaction)BeginDbTransaction(IsolationLevel.Unspecified);
         }
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
-            return new SqlCeTransaction(this, Inner.BeginTransaction());
+            return new SqlCeTransaction(this, isolationLevel == IsolationLevel.Unspecified ? Inner.BeginTransaction() : Inner.BeginTransaction(isolationLevel));
         }
 
         public new SqlCeCommand CreateCommand()
@@ -121,7 +121,7 @@ namespace System.Data.SqlServerCe
 
         public override IsolationLevel IsolationLevel
         {
-            get { return IsolationLevel.ReadCommitted; }
+            get { return Inner.IsolationLevel; }
         }
 
         public override void Commit()
