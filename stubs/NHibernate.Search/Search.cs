@@ -134,16 +134,16 @@ namespace NHibernate.Search
 
         public IList<T> List<T>()
         {
-            var ids = _types.SelectMany(t => _factory.FindIds(_query, t).Select(id => ParseId(t, id))).Distinct().ToArray();
+            var ids = _types.SelectMany(t => ParseIds(t, _factory.FindIds(_query, t))).Distinct().ToArray();
             if (ids.Length == 0) return new List<T>();
             if (_criteria != null) return _criteria.Add(Restrictions.In(Projections.Id(), ids)).List<T>();
             return ids.Select(id => (T)_session.Get(_types[0], id)).Where(x => x != null).ToList();
         }
 
-        private object ParseId(System.Type type, string id)
+        private IEnumerable<object> ParseIds(System.Type type, IEnumerable<string> ids)
         {
             var idType = _session.SessionFactory.GetClassMetadata(type).IdentifierType.ReturnedClass;
-            return idType == typeof(Guid) ? (object)new Guid(id) : Convert.ChangeType(id, idType);
+            return ids.Select(id => idType == typeof(Guid) ? (object)new Guid(id) : Convert.ChangeType(id, idType));
         }
     }
 }
