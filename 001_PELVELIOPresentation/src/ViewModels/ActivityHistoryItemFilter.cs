@@ -5,7 +5,6 @@
 using Caliburn.PresentationFramework.Commands;
 using PELVELIO.Domain;
 using PELVELIO.Domain.Models;
-using PELVELIO.Domain.Reporting;
 using PELVELIO.Presentation.Utility;
 
 namespace PELVELIO.Presentation.ViewModels

@@ -1,4 +1,3 @@
-using PELVELIO.Domain.Helpers;
 using PELVELIO.Domain.Models;
 using PELVELIO.Presentation.LocalResources;
 

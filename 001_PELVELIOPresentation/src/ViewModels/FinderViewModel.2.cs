@@ -7,7 +7,6 @@ using Caliburn.PresentationFramework.ApplicationModel;
 using Caliburn.PresentationFramework.Commands;
 using Castle.ActiveRecord;
 using PELVELIO.Domain.Models;
-using PELVELIO.Domain.ReportEnums;
 using PELVELIO.Presentation.Utility;
 using PELVELIO.Presentation.ViewModels.Finders;
 

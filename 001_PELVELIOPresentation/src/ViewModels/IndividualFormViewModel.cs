@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using Castle.ActiveRecord;
 using PELVELIO.Domain.Models;
-using PELVELIO.Domain.Utility;
 using PELVELIO.Presentation.Utility;
 using StructureMap;
 

@@ -5,7 +5,6 @@
 using System.Collections.Generic;
 using Castle.ActiveRecord;
 using PELVELIO.Domain.Models;
-using PELVELIO.Domain.ReportEnums;
 using PELVELIO.Presentation.LocalResources;
 
 namespace PELVELIO.Presentation.ViewModels.Finders
