@@ -51,7 +51,7 @@ namespace PELVELIO.Tests
         {
             NewIndividual("Ann", "Lee", Locality);
             File.WriteAllText(_backup, "not a backup");
-            Assert.ThrowsAny<System.Exception>(() => new GPGWrapper().Decrypt(_backup));
+            Assert.Throws<System.Data.SqlServerCe.SqlCeException>(() => new GPGWrapper().Decrypt(_backup));
             File.WriteAllBytes(_backup, new byte[] { 0x8c, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15 });
             var error = Assert.Throws<IOException>(() => new GPGWrapper().Decrypt(_backup));
             Assert.Contains("gpg", error.Message);

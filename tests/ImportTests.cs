@@ -16,8 +16,10 @@ namespace PELVELIO.Tests
 {
     public class ImportTests : DatabaseTest
     {
+        // The blank line is no record: the import skips it.
         private const string Localities =
             "L1,x,Nation,North,Lakes,Springfield\r\n" +
+            "\r\n" +
             "L2,x,Nation,North,Lakes,Shelbyville\r\n";
 
         public ImportTests()

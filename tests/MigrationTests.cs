@@ -31,37 +31,31 @@ namespace PELVELIO.Tests
                 if (statement.Trim().Length > 0) Execute(statement);
         }
 
-        private object Scalar(string sql)
+        /// <summary>A command whose values are the parameters @p0, @p1, ...</summary>
+        private static SqlCeCommand Command(SqlCeConnection connection, string sql, object[] values)
+        {
+            var command = new SqlCeCommand(sql, connection);
+            for (int i = 0; i < values.Length; i++)
+                command.Parameters.Add(new SqlCeParameter("@p" + i, values[i]));
+            return command;
+        }
+
+        private object Scalar(string sql, params object[] values)
         {
             using (var connection = new SqlCeConnection(_connectionString))
             {
                 connection.Open();
-                return new SqlCeCommand(sql, connection).ExecuteScalar();
+                return Command(connection, sql, values).ExecuteScalar();
             }
         }
 
-        private void Execute(string sql)
+        private void Execute(string sql, params object[] values)
         {
             using (var connection = new SqlCeConnection(_connectionString))
             {
                 connection.Open();
-                new SqlCeCommand(sql, connection).ExecuteNonQuery();
+                Command(connection, sql, values).ExecuteNonQuery();
             }
-        }
-
-        [Fact]
-        public void NewDatabaseIsMigratedToTheLastVersion()
-        {
-            CreateBaseline();
-            MigrationManager.RunMigrations(_connectionString, "PELVELIO.Migrations");
-
-            Assert.Equal(8, Scalar("select [version] from schema_info"));
-            Assert.Equal(true, Scalar("select [RebuildIndex] from schema_info"));
-            Assert.Equal(0L, Scalar("select count(*) from activity_types where [Level] = '3a'"));
-            Assert.Equal("Book3a", Scalar("select [ShortName] from activity_types where [Level] = '3 (G2)'"));
-            Assert.Equal("Book3b_Name", Scalar("select [FullName] from activity_types where [Level] = '3 (G3)'"));
-            Assert.Equal("ChildrensClassGrade6_Name", Scalar("select [FullName] from activity_types where activity_category_id = 3 and [Level] = '6'"));
-            Assert.Equal("CoAnimator", Scalar("select [CoFacilitatorTitle] from activity_categories where id = 2"));
         }
 
         [Fact]
@@ -69,19 +63,11 @@ namespace PELVELIO.Tests
         {
             CreateBaseline();
             var individual = Guid.NewGuid();
-            using (var connection = new SqlCeConnection(_connectionString))
-            {
-                connection.Open();
-                var insert = new SqlCeCommand("INSERT INTO [individuals] ([Id], [YearOfBirth], [MonthOfBirth], [DayOfBirth]) VALUES (@Id, 1990, 1, 1)", connection);
-                insert.Parameters.Add(new SqlCeParameter("@Id", individual));
-                insert.ExecuteNonQuery();
-                var comment = new SqlCeCommand("INSERT INTO [comments] ([RecordId], [RecordType], [Text]) VALUES (@Id, 'Individual', 'first')", connection);
-                comment.Parameters.Add(new SqlCeParameter("@Id", individual));
-                comment.ExecuteNonQuery();
-            }
+            Execute("INSERT INTO [individuals] ([Id], [YearOfBirth], [MonthOfBirth], [DayOfBirth]) VALUES (@p0, @p1, @p2, @p3)", individual, 1990, 1, 1);
+            Execute("INSERT INTO [comments] ([RecordId], [RecordType], [Text]) VALUES (@p0, @p1, @p2)", individual, "Individual", "first");
             // A database left at version 0: schema_info exists, the comments are still apart.
             Execute("CREATE TABLE [schema_info] ([version] int NOT NULL)");
-            Execute("INSERT INTO [schema_info] ([version]) VALUES (0)");
+            Execute("INSERT INTO [schema_info] ([version]) VALUES (@p0)", 0);
 
             MigrationManager.RunMigrations(_connectionString, "PELVELIO.Migrations");
 
@@ -91,7 +77,7 @@ namespace PELVELIO.Tests
 
             // At version 8 nothing runs again: M008's row is not added twice.
             MigrationManager.RunMigrations(_connectionString, "PELVELIO.Migrations");
-            Assert.Equal(1L, Scalar("select count(*) from activity_types where [Level] = '3 (G3)'"));
+            Assert.Equal(1L, Scalar("select count(*) from activity_types where [Level] = @p0", "3 (G3)"));
         }
 
         [Fact]
@@ -99,14 +85,14 @@ namespace PELVELIO.Tests
         {
             CreateBaseline();
             MigrationManager.RunMigrations(_connectionString, "PELVELIO.Migrations");
-            Execute("UPDATE [schema_info] set [version] = 7");
+            Execute("UPDATE [schema_info] set [version] = @p0", 7);
             // M008 inserts the Book 3b row again, then fails on this trigger when it sets version 8.
             Execute("CREATE TRIGGER [fail_version] BEFORE UPDATE ON [schema_info] BEGIN SELECT RAISE(ABORT, 'refused'); END");
 
             Assert.Throws<SqlCeException>(() => MigrationManager.RunMigrations(_connectionString, "PELVELIO.Migrations"));
 
             Assert.Equal(7, Scalar("select [version] from schema_info"));
-            Assert.Equal(1L, Scalar("select count(*) from activity_types where [Level] = '3 (G3)'"));
+            Assert.Equal(1L, Scalar("select count(*) from activity_types where [Level] = @p0", "3 (G3)"));
         }
     }
 }

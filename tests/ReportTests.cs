@@ -200,8 +200,9 @@ namespace PELVELIO.Tests
                 var rowType = (Type)report.GetType().GetProperty("ReportObjectType").GetValue(report, null);
                 Assert.Equal(rowType.GetProperties().Select(p => p.Name).OrderBy(n => n), fields.OrderBy(n => n));
                 Assert.Equal(new ReportParameters().GetParameterList().Keys.OrderBy(k => k), definition.SelectNodes("//r:ReportParameter/@Name", ns).Cast<XmlNode>().Select(n => n.Value).OrderBy(n => n));
-                Assert.Equal(ReportingResources.ResourceManager.GetString(definition.SelectSingleNode("//r:Textbox[@Name='Title']//r:Value/@*[local-name()='LocID']", ns).Value),
-                    definition.SelectSingleNode("//r:Textbox[@Name='Title']//r:Value", ns).InnerText);
+                Assert.NotNull(definition.SelectSingleNode("//r:Textbox[@Name='Title']//r:Value/@*[local-name()='LocID']", ns));
+                foreach (XmlNode text in definition.SelectNodes("//r:Value[@*[local-name()='LocID']]", ns))
+                    Assert.Equal(ReportingResources.ResourceManager.GetString(text.Attributes["rd:LocID"].Value), text.InnerText);
                 Assert.Equal(ReportingResources.Cluster, definition.SelectSingleNode("//r:Textbox[@Name='Header_Cluster']//r:Value", ns).InnerText);
                 Assert.False(string.IsNullOrEmpty(report.DisplayName));
             }

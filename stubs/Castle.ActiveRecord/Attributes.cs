@@ -23,10 +23,7 @@ namespace Castle.ActiveRecord
 
     public enum PrimaryKeyType
     {
-        Native,
-        Identity,
         Assigned,
-        Guid,
         GuidComb
     }
 
@@ -52,7 +49,7 @@ namespace Castle.ActiveRecord
 
         public PrimaryKeyType Generator
         {
-            get { return GeneratorOrNull ?? PrimaryKeyType.Native; }
+            get { return GeneratorOrNull.GetValueOrDefault(); }
             set { GeneratorOrNull = value; }
         }
     }
@@ -91,16 +88,12 @@ namespace Castle.ActiveRecord
     public enum ManyRelationCascadeEnum
     {
         None,
-        All,
-        AllDeleteOrphan,
-        SaveUpdate,
-        Delete
+        AllDeleteOrphan
     }
 
+    /// <summary>Set maps a set; unset, the relation is a bag.</summary>
     public enum RelationType
     {
-        Guess,
-        Bag,
         Set
     }
 
@@ -116,9 +109,14 @@ namespace Castle.ActiveRecord
         public string Table { get; set; }
         public string ColumnKey { get; set; }
         public ManyRelationCascadeEnum Cascade { get; set; }
-        public bool Inverse { get; set; }
         public bool Lazy { get; set; }
-        public RelationType RelationType { get; set; }
+        public RelationType? RelationTypeOrNull { get; private set; }
+
+        public RelationType RelationType
+        {
+            get { return RelationTypeOrNull.GetValueOrDefault(); }
+            set { RelationTypeOrNull = value; }
+        }
         public string OrderBy { get; set; }
     }
 }

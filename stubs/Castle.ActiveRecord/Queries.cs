@@ -8,7 +8,6 @@ namespace Castle.ActiveRecord.Queries
 {
     public interface IActiveRecordQuery
     {
-        Type RootType { get; }
         object Execute(ISession session);
     }
 
@@ -17,14 +16,12 @@ namespace Castle.ActiveRecord.Queries
         private readonly object[] _positionalParameters;
         private readonly Dictionary<string, object> _namedParameters = new Dictionary<string, object>();
 
-        protected HqlBasedQuery(Type rootType, string query, params object[] positionalParameters)
+        protected HqlBasedQuery(string query, params object[] positionalParameters)
         {
-            RootType = rootType;
             Query = query;
             _positionalParameters = positionalParameters ?? new object[0];
         }
 
-        public Type RootType { get; private set; }
         public string Query { get; private set; }
 
         public void SetParameter(string parameterName, object value)
@@ -49,13 +46,8 @@ namespace Castle.ActiveRecord.Queries
     {
         private readonly Type _returnType;
 
-        public SimpleQuery(Type returnType, string query, params object[] positionalParameters)
-            : this(returnType, returnType, query, positionalParameters)
-        {
-        }
-
         public SimpleQuery(Type targetType, Type returnType, string query, params object[] positionalParameters)
-            : base(targetType, query, positionalParameters)
+            : base(query, positionalParameters)
         {
             _returnType = returnType;
         }
@@ -72,7 +64,7 @@ namespace Castle.ActiveRecord.Queries
     public class SimpleQuery<T> : HqlBasedQuery
     {
         public SimpleQuery(string query, params object[] positionalParameters)
-            : base(typeof(T), query, positionalParameters)
+            : base(query, positionalParameters)
         {
         }
 
@@ -91,7 +83,7 @@ namespace Castle.ActiveRecord.Queries
     public class CountQuery : HqlBasedQuery
     {
         public CountQuery(Type targetType, string filter, params object[] parameters)
-            : base(targetType, "select count(*) from " + targetType.Name + " where " + filter, parameters)
+            : base("select count(*) from " + targetType.Name + " where " + filter, parameters)
         {
         }
 

@@ -13,7 +13,6 @@ namespace Castle.Components.Validator
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
     public abstract class AbstractValidationAttribute : Attribute
     {
-        public string ErrorMessage { get; set; }
         public string ErrorMessageKey { get; set; }
         public Type ResourceType { get; set; }
 
@@ -29,7 +28,7 @@ namespace Castle.Components.Validator
                     BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null, null);
                 return manager.GetString(ErrorMessageKey);
             }
-            return ErrorMessage ?? DefaultMessage(propertyName);
+            return DefaultMessage(propertyName);
         }
     }
 

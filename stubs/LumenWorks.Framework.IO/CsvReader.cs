@@ -1,5 +1,6 @@
 // Stand-in for LumenWorks.Framework.IO.Csv's CsvReader and CachedCsvReader: reads comma-separated records, with
-// quoted fields that may hold commas, doubled quotes and line breaks; enumerates the records as string arrays.
+// quoted fields that may hold commas, doubled quotes and line breaks; skips empty lines; enumerates the records as
+// string arrays.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,6 +64,11 @@ namespace LumenWorks.Framework.IO.Csv
         private string[] ReadRecord()
         {
             int c = _reader.Peek();
+            while (c == '\r' || c == '\n')
+            {
+                _reader.Read();
+                c = _reader.Peek();
+            }
             if (c == -1) return null;
             var fields = new List<string>();
             var field = new StringBuilder();

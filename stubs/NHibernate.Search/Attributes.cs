@@ -5,9 +5,7 @@ namespace NHibernate.Search.Attributes
 {
     public enum Index
     {
-        No,
-        Tokenized,
-        UnTokenized
+        Tokenized
     }
 
     /// <summary>The class is indexed; its index is named after the top-most indexed class of its hierarchy.</summary>
@@ -26,10 +24,7 @@ namespace NHibernate.Search.Attributes
     {
         public FieldAttribute(Index index)
         {
-            Index = index;
         }
-
-        public Index Index { get; private set; }
     }
 
     /// <summary>The fields of the referenced object are indexed with this object, under "Property.".</summary>

@@ -267,14 +267,9 @@ namespace System.Data.SqlServerCe
         }
     }
 
-    [Flags]
     public enum ResultSetOptions
     {
-        None = 0,
-        Updatable = 1,
-        Scrollable = 2,
-        Sensitive = 4,
-        Insensitive = 8
+        Scrollable = 2
     }
 
     /// <summary>The rows of a query, read at once so that the connection is free for other commands while they are enumerated.</summary>

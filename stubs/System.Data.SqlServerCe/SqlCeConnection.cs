@@ -60,7 +60,15 @@ namespace System.Data.SqlServerCe
             if (!File.Exists(DataSource))
                 throw new SqlCeException("The database file cannot be found. Check the path to the database. [ Data Source = " + DataSource + " ]");
             Inner = new SqliteConnection("Data Source=" + DataSource + ";Version=3");
-            Inner.Open();
+            try
+            {
+                Inner.Open();
+            }
+            catch (SqliteException ex)
+            {
+                Inner = null;
+                throw SqlDialect.Translate(ex);
+            }
         }
 
         public override void Close()
