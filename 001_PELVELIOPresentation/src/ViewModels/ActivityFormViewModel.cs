@@ -466,7 +466,7 @@ namespace PELVELIO.Presentation.ViewModels
                 {
                     case ActivityCategoryId.StudyCircle:
                         return PELVELIO.Presentation.LocalResources.ActivityRes.CurrentParticipantsSC;
-                    case ActivityCategoryId.JuniorYouth:
+                    case ActivityCategoryId.JuniorYouthGroup:
                         return PELVELIO.Presentation.LocalResources.ActivityRes.CurrentParticipantsJYG;
                     case ActivityCategoryId.ChildrensClass:
                         return PELVELIO.Presentation.LocalResources.ActivityRes.CurrentParticipantsCC;
@@ -952,7 +952,7 @@ namespace PELVELIO.Presentation.ViewModels
         protected virtual void OnIndividualUpdated(object param)
         {
             var ind = (Individual)param;
-            var individual = Individual.Find(ind.Id);
+            var individual = ActiveRecordBase<Individual>.Find(ind.Id);
 
             // update the corresponding record in the Participants list
             ActivityParticipation parti = ActivitySeries.Participation.FirstOrDefault(x => ind.Equals(x.Individual));
@@ -999,7 +999,7 @@ namespace PELVELIO.Presentation.ViewModels
         /// </remarks>
         protected virtual void OnLocalityChanged(object param)
         {
-            if (Mode == FormMode.Open && !ActivitySeries.Exists(ActivitySeries.Id))
+            if (Mode == FormMode.Open && !ActiveRecordBase<ActivitySeries>.Exists(ActivitySeries.Id))
             {
                 CloseWithoutSave();
             }
@@ -1010,7 +1010,7 @@ namespace PELVELIO.Presentation.ViewModels
                 Locality loc2 = null;
                 try
                 {
-                    loc2 = Locality.Find(loc1.Id);
+                    loc2 = ActiveRecordBase<Locality>.Find(loc1.Id);
                 }
                 catch(NotFoundException)
                 {

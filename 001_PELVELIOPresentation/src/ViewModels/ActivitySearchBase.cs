@@ -30,7 +30,7 @@ namespace PELVELIO.Presentation.ViewModels {
 
         // Add some static criteria, for example, excluding a category.
         public virtual IList<ActiveRecordBase> Filter( IEnumerable<ActivitySeries> list ) {
-            return list.Where(item => item.CategoryId != ActivityCategoryId.DevotionalMeeting)
+            return list.Where(item => item.CategoryId != ActivityCategoryId.JuniorYouthGroupBook)
                 .Cast<ActiveRecordBase>().ToList();
         }
     }

@@ -9,12 +9,12 @@ namespace PELVELIO.Presentation.ViewModels
 		public ChildrensClassViewModel(Guid activityId)
 			: base(activityId)
 		{
-			ActivityCategory = ActivityCategory.Find(ActivityCategoryId.ChildrensClasses);
+			ActivityCategory = Castle.ActiveRecord.ActiveRecordBase<ActivityCategory>.Find(ActivityCategoryId.ChildrensClass);
 		}
 
 		public ChildrensClassViewModel()
 		{
-			ActivityCategory = ActivityCategory.Find(ActivityCategoryId.ChildrensClasses);
+			ActivityCategory = Castle.ActiveRecord.ActiveRecordBase<ActivityCategory>.Find(ActivityCategoryId.ChildrensClass);
 		}
 
 		public override void Create()

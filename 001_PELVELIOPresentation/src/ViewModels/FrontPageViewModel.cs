@@ -11,7 +11,7 @@ using StructureMap;
 
 namespace PELVELIO.Presentation.ViewModels
 {
-    internal class FrontPageViewModel : WorkPaneViewModel
+    internal partial class FrontPageViewModel : WorkPaneViewModel
     {
         #region Members
 

@@ -36,7 +36,7 @@ namespace PELVELIO.Presentation.ViewModels
 
         public void OpenNewLocality()
         {
-            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new LocationFormViewModel(GeographyType.Municipality));
+            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new LocationFormViewModel(GeographyType.Locality));
         }
 
         public void OpenNewCluster()
@@ -46,12 +46,12 @@ namespace PELVELIO.Presentation.ViewModels
 
         public void OpenNewRegion()
         {
-            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new LocationFormViewModel(GeographyType.State));
+            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new LocationFormViewModel(GeographyType.Region));
         }
 
         public void OpenNewNationalCommunity()
         {
-            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new LocationFormViewModel(GeographyType.Country));
+            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new LocationFormViewModel(GeographyType.NationalCommunity));
         }
 
         public void OpenGettingStarted()

@@ -77,9 +77,9 @@ namespace PELVELIO.Presentation.ViewModels
             {
                 switch (_activitySeries.CategoryId)
                 {
-                    case ActivityCategoryId.Workshops:
+                    case ActivityCategoryId.StudyCircle:
                         return _activitySeries.Type.ShortName + GlobalRes.Colon + _activitySeries.Type.FullName;
-                    case ActivityCategoryId.Courses:
+                    case ActivityCategoryId.ChildrensClass:
                         return _activitySeries.Type.ShortName;
                     default:
                         return _activitySeries.Type.FullName;

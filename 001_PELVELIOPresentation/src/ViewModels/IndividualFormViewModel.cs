@@ -18,7 +18,7 @@ namespace PELVELIO.Presentation.ViewModels
         private IList<IndividualActivityHistoryItemViewModel> _allActivityHistoryItems =
             new List<IndividualActivityHistoryItemViewModel>();
 
-        private ActivityCategoryId _selectedActivityCateogry = ActivityCategoryId.All;
+        private ActivityCategoryId _selectedActivityCateogry = ActivityCategoryId.Undefined;
         private ActivityHistoryItemFilter _activityHistoryItemFilter;
         private ObservableCollection<ActivityCategoryId> _activityCategoryOptions;
         private IList<IndividualCourseItemViewModel> _allCourses = new List<IndividualCourseItemViewModel>();
@@ -301,12 +301,12 @@ namespace PELVELIO.Presentation.ViewModels
                 {
                     if (IsShowingAllActivities || IsShowingParticipationActivities)
                     {
-                        if (item.Role == IndividualActivityRole.Participation)
+                        if (item.Role == IndividualActivityRole.Participant)
                             filteredActivityHistoryItems.Add(item);
                     }
                     if (IsShowingAllActivities || IsShowingFacilitationActivities)
                     {
-                        if (item.Role == IndividualActivityRole.Facilitation)
+                        if (item.Role == IndividualActivityRole.Facilitator)
                             filteredActivityHistoryItems.Add(item);
                     }
                 }
@@ -322,7 +322,7 @@ namespace PELVELIO.Presentation.ViewModels
             {
                 if (_activityCategoryOptions == null)
                     _activityCategoryOptions = new ObservableCollection<ActivityCategoryId>
-                                                   {ActivityCategoryId.GetReady, ActivityCategoryId.LeadershipSpiritual, ActivityCategoryId.Participation};
+                                                   {ActivityCategoryId.StudyCircle, ActivityCategoryId.JuniorYouthGroupBook, ActivityCategoryId.ChildrensClass};
                 return _activityCategoryOptions;
             }
         }
@@ -475,7 +475,7 @@ namespace PELVELIO.Presentation.ViewModels
         {
             DisposeList(_allCourses);
             _allCourses = new List<IndividualCourseItemViewModel>();
-            var allActivityTypes = ActivityType.FindAll().OrderBy(x => x.Level);
+            var allActivityTypes = ActiveRecordBase<ActivityType>.FindAll().OrderBy(x => x.Level);
             foreach (var type in allActivityTypes)
             {
                 var course = new IndividualCourseItemViewModel(Individual, type);
@@ -486,19 +486,19 @@ namespace PELVELIO.Presentation.ViewModels
 
         private void SetDefaultSelectedActivityCategory()
         {
-            if (SelectedActivityCategory == ActivityCategoryId.All)
+            if (SelectedActivityCategory == ActivityCategoryId.Undefined)
             {
                 switch (Individual.AgeCategory)
                 {
                         // children view participation courses by default
                     case AgeCat.Child:
-                        SelectedActivityCategory = ActivityCategoryId.Participation;
+                        SelectedActivityCategory = ActivityCategoryId.ChildrensClass;
                         break;
                     case AgeCat.JrYouth:
-                        SelectedActivityCategory = ActivityCategoryId.LeadershipSpiritual;
+                        SelectedActivityCategory = ActivityCategoryId.JuniorYouthGroupBook;
                         break;
                     default:
-                        SelectedActivityCategory = ActivityCategoryId.GetReady;
+                        SelectedActivityCategory = ActivityCategoryId.StudyCircle;
                         break;
                 }
             }
@@ -514,7 +514,7 @@ namespace PELVELIO.Presentation.ViewModels
         private void OnLocalityChanged(object param)
         {
             if (Mode == FormMode.New) return;
-            if (!Individual.Exists(Individual.Id)) CloseWithoutSave();
+            if (!ActiveRecordBase<Individual>.Exists(Individual.Id)) CloseWithoutSave();
         }
 
         private void OnActivityChanged(object param)
@@ -523,7 +523,7 @@ namespace PELVELIO.Presentation.ViewModels
             Individual updatedIndividual;
             using (new SessionScope())
             {
-                updatedIndividual = Individual.Find(Individual.Id);
+                updatedIndividual = ActiveRecordBase<Individual>.Find(Individual.Id);
                 Individual.Participation = updatedIndividual.Participation;
                 Individual.Facilitation = updatedIndividual.Facilitation;
                 InitializeActivityHistoryItems();

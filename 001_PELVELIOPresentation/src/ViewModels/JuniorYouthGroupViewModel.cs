@@ -21,11 +21,11 @@ namespace PELVELIO.Presentation.ViewModels {
         private JuniorYouthGroupStudyActivity _selectedParticipationBook;
         private BindingList<ActivityParticipantItemViewModel> _participants;
 		public JuniorYouthGroupViewModel(Guid activityId) : base(activityId) {
-            this.ActivityCategory = ActivityCategory.Find(ActivityCategoryId.ClassesForChildren);
+            this.ActivityCategory = ActiveRecordBase<ActivityCategory>.Find(ActivityCategoryId.JuniorYouthGroup);
 		}
 
 		public JuniorYouthGroupViewModel() {
-            this.ActivityCategory = ActivityCategory.Find(ActivityCategoryId.ClassesForChildren);
+            this.ActivityCategory = ActiveRecordBase<ActivityCategory>.Find(ActivityCategoryId.JuniorYouthGroup);
 		}
         public ObservableCollection<ActivityTypeItemViewModel> CurrentBookOptions { get; set; }
         public ActivityTypeItemViewModel CurrentBook {
@@ -510,7 +510,7 @@ namespace PELVELIO.Presentation.ViewModels {
             Locality selectedLocality = (Locality)param;
             Locality updatedLocality = null;
             try {
-                updatedLocality = Locality.Find(selectedLocality.Id);
+                updatedLocality = ActiveRecordBase<Locality>.Find(selectedLocality.Id);
             } catch ( NotFoundException ) { }
             foreach ( JuniorYouthGroupStudyActivity activity in this.ParticipationBookOptions ) {
                 UpdateParticipationWithLocalityChange(activity.Activity, selectedLocality.Id, updatedLocality);

@@ -32,7 +32,7 @@ namespace PELVELIO.Presentation.ViewModels
         public void OpenNewNationalCommunity()
         {
             Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel,
-                                                new LocationFormViewModel(GeographyType.Country));
+                                                new LocationFormViewModel(GeographyType.NationalCommunity));
         }
 
         protected override void OnInitializeTaskMenu()

@@ -602,7 +602,7 @@ namespace PELVELIO.Presentation.ViewModels
         private void RegisterLocationSelector()
         {
             var parentType = Geography.GetParent(LocationType);
-            if (parentType != GeographyType.None)
+            if (parentType != GeographyType.Undefined)
             {
                 LocationSelector = new LocationSelectorViewModel(Location.Parent,
                                                      GeographySearchFactory.CreateSearch(parentType));

@@ -207,7 +207,7 @@ namespace PELVELIO.Presentation.ViewModels
                 case ActivityCategoryId.JuniorYouthGroup:
                     OpenViewModel(new JuniorYouthGroupViewModel(activity.Id));
                     break;
-                case ActivityCategoryId.JuniorYouthGroupSession:
+                case ActivityCategoryId.JuniorYouthGroupBook:
                     OpenViewModel(new JuniorYouthGroupViewModel(activity.Parent.Id));
                     break;
                 case ActivityCategoryId.ChildrensClass:

@@ -17,7 +17,7 @@ namespace PELVELIO.Presentation.ViewModels
         public StudyCircleViewModel(Guid activityId): base(activityId)
         {
                         
-            ActivityCategory = ActivityCategory.Find(ActivityCategoryId.StudyCircle);
+            ActivityCategory = ActiveRecordBase<ActivityCategory>.Find(ActivityCategoryId.StudyCircle);
             
         }
 
@@ -27,7 +27,7 @@ namespace PELVELIO.Presentation.ViewModels
         public StudyCircleViewModel()
         {
                         
-            ActivityCategory = ActivityCategory.Find(ActivityCategoryId.StudyCircle);
+            ActivityCategory = ActiveRecordBase<ActivityCategory>.Find(ActivityCategoryId.StudyCircle);
 
         }
 

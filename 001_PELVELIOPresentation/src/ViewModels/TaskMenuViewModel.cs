@@ -9,7 +9,7 @@ namespace PELVELIO.Presentation.ViewModels
     /// <summary>
     /// A menu entry in the Task Pane.
     /// </summary>
-    public class TaskMenuItem
+    public partial class TaskMenuItem
     {
         /// <summary>
         /// Caption of the menu
@@ -44,7 +44,7 @@ namespace PELVELIO.Presentation.ViewModels
     /// <summary>
     /// A section in the Task Pane.
     /// </summary>
-    public class TaskMenuSection
+    public partial class TaskMenuSection
     {
         private readonly System.Collections.Generic.IList<TaskMenuItem> _menuItems = new System.Collections.Generic.List<TaskMenuItem>();
         private bool _visibility = true;

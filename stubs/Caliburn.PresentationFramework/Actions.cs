@@ -1,0 +1,157 @@
+// Stand-in for Caliburn.PresentationFramework's actions: the Preview and Dependencies filters, and the binder that joins
+// a view to its model. A button or hyperlink named after a public method of its data context runs that method; the
+// method's guard (named by [Preview], else Can + the method's name) enables it, and is asked again when the model
+// raises a change notice, only for the names in [Dependencies] where the method has them.
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using Caliburn.PresentationFramework.ApplicationModel;
+using Caliburn.PresentationFramework.Commands;
+using Caliburn.PresentationFramework.Filters;
+
+namespace Caliburn.PresentationFramework.Filters
+{
+    /// <summary>Names the method that must return true before the action runs.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class PreviewAttribute : Attribute
+    {
+        public PreviewAttribute(string methodName)
+        {
+            MethodName = methodName;
+        }
+
+        public string MethodName { get; private set; }
+    }
+
+    /// <summary>Names the properties whose change notices make the action's guard be asked again.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class DependenciesAttribute : Attribute
+    {
+        public DependenciesAttribute(params string[] propertyNames)
+        {
+            PropertyNames = propertyNames;
+        }
+
+        public string[] PropertyNames { get; private set; }
+    }
+}
+
+namespace Caliburn.PresentationFramework.ApplicationModel
+{
+    public interface IBinder
+    {
+        void Bind(object viewModel, object view, object context);
+    }
+}
+
+namespace Caliburn.PresentationFramework.Commands
+{
+    /// <summary>Runs a public method of a model; a method with one parameter takes the element's CommandParameter.</summary>
+    public class ActionCommand : ICommand
+    {
+        private readonly object _target;
+        private readonly MethodInfo _method;
+        private readonly MethodInfo _guard;
+        private readonly string[] _dependencies;
+
+        public ActionCommand(object target, MethodInfo method)
+        {
+            _target = target;
+            _method = method;
+            var preview = (PreviewAttribute)Attribute.GetCustomAttribute(method, typeof(PreviewAttribute));
+            _guard = target.GetType().GetMethod(preview != null ? preview.MethodName : "Can" + method.Name, Type.EmptyTypes);
+            var dependencies = (DependenciesAttribute)Attribute.GetCustomAttribute(method, typeof(DependenciesAttribute));
+            if (dependencies != null) _dependencies = dependencies.PropertyNames;
+            var notifying = target as INotifyPropertyChanged;
+            if (notifying != null) notifying.PropertyChanged += OnPropertyChanged;
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (_dependencies != null && !_dependencies.Contains(e.PropertyName)) return;
+            var handler = CanExecuteChanged;
+            if (handler != null) handler(this, EventArgs.Empty);
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return _guard == null || (bool)_guard.Invoke(_target, null);
+        }
+
+        public void Execute(object parameter)
+        {
+            if (!CanExecute(parameter)) return;
+            _method.Invoke(_target, _method.GetParameters().Length == 0 ? null : new[] { parameter });
+        }
+    }
+}
+
+namespace Caliburn.PresentationFramework.DefaultConventions
+{
+    public class DefaultBinder : IBinder
+    {
+        private static readonly DependencyProperty IsBoundProperty =
+            DependencyProperty.RegisterAttached("IsBound", typeof(bool), typeof(DefaultBinder));
+
+        static DefaultBinder()
+        {
+            // Elements made later, as those of item templates, are joined to their data context when they load.
+            EventManager.RegisterClassHandler(typeof(ButtonBase), FrameworkElement.LoadedEvent, new RoutedEventHandler(OnLoaded));
+            EventManager.RegisterClassHandler(typeof(Hyperlink), FrameworkContentElement.LoadedEvent, new RoutedEventHandler(OnLoaded));
+        }
+
+        public void Bind(object viewModel, object view, object context)
+        {
+            var element = view as FrameworkElement;
+            if (element != null) element.DataContext = viewModel;
+            var root = view as DependencyObject;
+            if (root == null) return;
+            root.SetValue(IsBoundProperty, true);
+            Attach(root, viewModel);
+        }
+
+        private static void Attach(DependencyObject element, object target)
+        {
+            AttachOne(element, target);
+            foreach (var child in LogicalTreeHelper.GetChildren(element).OfType<DependencyObject>())
+                if (!(bool)child.GetValue(IsBoundProperty)) Attach(child, target);
+        }
+
+        private static void AttachOne(DependencyObject element, object target)
+        {
+            var name = element is FrameworkElement ? ((FrameworkElement)element).Name
+                     : element is FrameworkContentElement ? ((FrameworkContentElement)element).Name : null;
+            if (string.IsNullOrEmpty(name) || target == null || !(element is ButtonBase || element is Hyperlink)) return;
+            var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m.Name == name && m.GetParameters().Length <= 1)
+                .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+            if (method == null) return;
+            var command = new ActionCommand(target, method);
+            if (element is ButtonBase) ((ButtonBase)element).Command = command;
+            else ((Hyperlink)element).Command = command;
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var element = (DependencyObject)sender;
+            var command = element is ButtonBase ? ((ButtonBase)element).Command : ((Hyperlink)element).Command;
+            if (command != null || !InBoundView(element)) return;
+            AttachOne(element, element is FrameworkElement ? ((FrameworkElement)element).DataContext : ((FrameworkContentElement)element).DataContext);
+        }
+
+        private static bool InBoundView(DependencyObject element)
+        {
+            for (var e = element; e != null; e = e is Visual ? VisualTreeHelper.GetParent(e) ?? LogicalTreeHelper.GetParent(e) : LogicalTreeHelper.GetParent(e))
+                if ((bool)e.GetValue(IsBoundProperty)) return true;
+            return false;
+        }
+    }
+}
