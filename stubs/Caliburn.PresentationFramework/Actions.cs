@@ -1,7 +1,7 @@
 // Stand-in for Caliburn.PresentationFramework's actions: the Preview and Dependencies filters, and the binder that joins
 // a view to its model. A button or hyperlink named after a public method of its data context runs that method; the
 // method's guard (named by [Preview], else Can + the method's name) enables it, and is asked again when the model
-// raises a change notice, only for the names in [Dependencies] where the method has them.
+// raises a change notice (only for the names in [Dependencies] where the method has them) and when WPF requeries.
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -72,12 +72,27 @@ namespace Caliburn.PresentationFramework.Commands
             if (notifying != null) notifying.PropertyChanged += OnPropertyChanged;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler _canExecuteChanged;
+
+        /// <summary>Raised on the model's change notices, and whenever WPF suggests that commands be asked again.</summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                _canExecuteChanged += value;
+                CommandManager.RequerySuggested += value;
+            }
+            remove
+            {
+                _canExecuteChanged -= value;
+                CommandManager.RequerySuggested -= value;
+            }
+        }
 
         private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (_dependencies != null && !_dependencies.Contains(e.PropertyName)) return;
-            var handler = CanExecuteChanged;
+            var handler = _canExecuteChanged;
             if (handler != null) handler(this, EventArgs.Empty);
         }
 

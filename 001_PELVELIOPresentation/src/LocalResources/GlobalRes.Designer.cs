@@ -942,6 +942,15 @@ namespace PELVELIO.Presentation.LocalResources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Show the welcome at start.
+        /// </summary>
+        public static string ShowWelcomeAtStart {
+            get {
+                return ResourceManager.GetString("ShowWelcomeAtStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to  / .
         /// </summary>
         public static string Slash {
