@@ -3,6 +3,7 @@
 // method's guard (named by [Preview], else Can + the method's name) enables it, and is asked again when the model
 // raises a change notice (only for the names in [Dependencies] where the method has them) and when WPF requeries.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
@@ -140,33 +141,52 @@ namespace Caliburn.PresentationFramework.DefaultConventions
                 if (!(bool)child.GetValue(IsBoundProperty)) Attach(child, target);
         }
 
-        private static void AttachOne(DependencyObject element, object target)
+        private static bool AttachOne(DependencyObject element, object target)
         {
-            var name = element is FrameworkElement ? ((FrameworkElement)element).Name
-                     : element is FrameworkContentElement ? ((FrameworkContentElement)element).Name : null;
-            if (string.IsNullOrEmpty(name) || target == null || !(element is ButtonBase || element is Hyperlink)) return;
+            var name = NameOf(element);
+            if (string.IsNullOrEmpty(name) || target == null || !(element is ButtonBase || element is Hyperlink)) return false;
             var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length <= 1)
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
-            if (method == null) return;
+            if (method == null) return false;
             var command = new ActionCommand(target, method);
             if (element is ButtonBase) ((ButtonBase)element).Command = command;
             else ((Hyperlink)element).Command = command;
+            return true;
         }
 
+        /// <summary>
+        /// A named element of a bound view that loads later (as one of an item template) runs the method of the nearest
+        /// data context, from its own up to that of the view, that has a method of its name.
+        /// </summary>
         private static void OnLoaded(object sender, RoutedEventArgs e)
         {
             var element = (DependencyObject)sender;
             var command = element is ButtonBase ? ((ButtonBase)element).Command : ((Hyperlink)element).Command;
-            if (command != null || !InBoundView(element)) return;
-            AttachOne(element, element is FrameworkElement ? ((FrameworkElement)element).DataContext : ((FrameworkContentElement)element).DataContext);
+            if (command != null || string.IsNullOrEmpty(NameOf(element))) return;
+            var contexts = new List<object>();
+            for (var ancestor = element; ancestor != null; ancestor = ParentOf(ancestor))
+            {
+                var context = ancestor.GetValue(FrameworkElement.DataContextProperty);
+                if (context != null && !contexts.Contains(context)) contexts.Add(context);
+                if ((bool)ancestor.GetValue(IsBoundProperty))
+                {
+                    foreach (var candidate in contexts)
+                        if (AttachOne(element, candidate)) break;
+                    return;
+                }
+            }
         }
 
-        private static bool InBoundView(DependencyObject element)
+        private static string NameOf(DependencyObject element)
         {
-            for (var e = element; e != null; e = e is Visual ? VisualTreeHelper.GetParent(e) ?? LogicalTreeHelper.GetParent(e) : LogicalTreeHelper.GetParent(e))
-                if ((bool)e.GetValue(IsBoundProperty)) return true;
-            return false;
+            return element is FrameworkElement ? ((FrameworkElement)element).Name
+                 : element is FrameworkContentElement ? ((FrameworkContentElement)element).Name : null;
+        }
+
+        private static DependencyObject ParentOf(DependencyObject element)
+        {
+            return (element is Visual ? VisualTreeHelper.GetParent(element) : null) ?? LogicalTreeHelper.GetParent(element);
         }
     }
 }

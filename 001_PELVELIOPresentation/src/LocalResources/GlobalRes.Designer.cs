@@ -141,6 +141,15 @@ namespace PELVELIO.Presentation.LocalResources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        public static string Cancel {
+            get {
+                return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to : .
         /// </summary>
         public static string Colon {
@@ -263,6 +272,15 @@ namespace PELVELIO.Presentation.LocalResources {
         public static string DeletionConfirmation {
             get {
                 return ResourceManager.GetString("DeletionConfirmation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Locations within.
+        /// </summary>
+        public static string DrillIn {
+            get {
+                return ResourceManager.GetString("DrillIn", resourceCulture);
             }
         }
 
@@ -425,6 +443,15 @@ namespace PELVELIO.Presentation.LocalResources {
         public static string File_StudyCircleParticipants {
             get {
                 return ResourceManager.GetString("File_StudyCircleParticipants", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Find.
+        /// </summary>
+        public static string Find {
+            get {
+                return ResourceManager.GetString("Find", resourceCulture);
             }
         }
 
@@ -857,6 +884,15 @@ namespace PELVELIO.Presentation.LocalResources {
         public static string RestoreRestartingPrompt {
             get {
                 return ResourceManager.GetString("RestoreRestartingPrompt", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Save.
+        /// </summary>
+        public static string Save {
+            get {
+                return ResourceManager.GetString("Save", resourceCulture);
             }
         }
 

@@ -21,6 +21,14 @@ namespace PELVELIO.Presentation.Utility
             UpdateSource(root, propertyName);
         }
 
+        private static bool WritesBack(Binding binding, DependencyProperty property, DependencyObject element)
+        {
+            if (binding.Mode == BindingMode.TwoWay || binding.Mode == BindingMode.OneWayToSource)
+                return true;
+            var metadata = property.GetMetadata(element.GetType()) as FrameworkPropertyMetadata;
+            return binding.Mode == BindingMode.Default && metadata != null && metadata.BindsTwoWayByDefault;
+        }
+
         private static void UpdateSource(DependencyObject element, string propertyName)
         {
             if (element == null)
@@ -28,8 +36,9 @@ namespace PELVELIO.Presentation.Utility
             var enumerator = element.GetLocalValueEnumerator();
             while (enumerator.MoveNext())
             {
-                var expression = BindingOperations.GetBindingExpression(element, enumerator.Current.Property);
-                if (expression != null && expression.ParentBinding.Path != null
+                var property = enumerator.Current.Property;
+                var expression = BindingOperations.GetBindingExpression(element, property);
+                if (expression != null && WritesBack(expression.ParentBinding, property, element) && expression.ParentBinding.Path != null
                     && (propertyName == null || expression.ParentBinding.Path.Path == propertyName))
                     expression.UpdateSource();
             }

@@ -112,7 +112,7 @@ namespace PELVELIO.Presentation.ViewModels
                                                                      {
 
                                                                          ActivityCategoryId.StudyCircle,
-                                                                         default(ActivityCategoryId),
+                                                                         ActivityCategoryId.Undefined,
                                                                          ActivityCategoryId.JuniorYouthGroup,
                                                                          ActivityCategoryId.ChildrensClass
 
