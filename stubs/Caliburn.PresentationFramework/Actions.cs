@@ -1,6 +1,6 @@
 // Stand-in for Caliburn.PresentationFramework's actions: the Preview and Dependencies filters, and the binder that joins
 // a view to its model. A button or hyperlink named after a public method of its data context runs that method; the
-// method's guard (named by [Preview], else Can + the method's name) enables it, and is asked again when the model
+// method's guard (named by [Preview], else the method or property Can + the method's name) enables it, and is asked again when the model
 // raises a change notice (only for the names in [Dependencies] where the method has them) and when WPF requeries.
 using System;
 using System.Collections.Generic;
@@ -59,6 +59,7 @@ namespace Caliburn.PresentationFramework.Commands
         private readonly object _target;
         private readonly MethodInfo _method;
         private readonly MethodInfo _guard;
+        private readonly PropertyInfo _guardProperty;
         private readonly string[] _dependencies;
 
         public ActionCommand(object target, MethodInfo method)
@@ -67,6 +68,7 @@ namespace Caliburn.PresentationFramework.Commands
             _method = method;
             var preview = (PreviewAttribute)Attribute.GetCustomAttribute(method, typeof(PreviewAttribute));
             _guard = target.GetType().GetMethod(preview != null ? preview.MethodName : "Can" + method.Name, Type.EmptyTypes);
+            if (_guard == null && preview == null) _guardProperty = target.GetType().GetProperty("Can" + method.Name, typeof(bool));
             var dependencies = (DependenciesAttribute)Attribute.GetCustomAttribute(method, typeof(DependenciesAttribute));
             if (dependencies != null) _dependencies = dependencies.PropertyNames;
             var notifying = target as INotifyPropertyChanged;
@@ -99,7 +101,8 @@ namespace Caliburn.PresentationFramework.Commands
 
         public bool CanExecute(object parameter)
         {
-            return _guard == null || (bool)_guard.Invoke(_target, null);
+            if (_guard != null) return (bool)_guard.Invoke(_target, null);
+            return _guardProperty == null || (bool)_guardProperty.GetValue(_target, null);
         }
 
         public void Execute(object parameter)

@@ -1,6 +1,6 @@
 // Stand-in for the ReportViewer WinForms control and its LocalReport (namespace Microsoft.Reporting.WinForms). The
 // renderer is not rebuilt: the report takes its definition, data sources and parameters; a refresh shows the report's
-// name and the number of rows of each data source, and raises RenderingComplete; print, export and render say that
+// name and the number of rows of each data source, and raises RenderingComplete once it has returned; print, export and render say that
 // this stand-in has no renderer.
 using System;
 using System.Collections;
@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
@@ -154,6 +155,14 @@ namespace Microsoft.Reporting.WinForms
         {
             _page.Text = LocalReport.Name + Environment.NewLine + string.Join(Environment.NewLine,
                 LocalReport.DataSources.Select(d => d.Name + ": " + (d.Value is IEnumerable ? ((IEnumerable)d.Value).Cast<object>().Count() : 0)));
+            // As a viewer renders in the background, RenderingComplete comes after RefreshReport has returned.
+            var context = SynchronizationContext.Current;
+            if (context != null) context.Post(delegate { OnRenderingComplete(); }, null);
+            else OnRenderingComplete();
+        }
+
+        private void OnRenderingComplete()
+        {
             var handler = RenderingComplete;
             if (handler != null) handler(this, EventArgs.Empty);
         }

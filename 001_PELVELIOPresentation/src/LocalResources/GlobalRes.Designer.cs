@@ -150,6 +150,24 @@ namespace PELVELIO.Presentation.LocalResources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Children's class activity form.
+        /// </summary>
+        public static string ChildrensClassActivityForm {
+            get {
+                return ResourceManager.GetString("ChildrensClassActivityForm", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Children's class participants form.
+        /// </summary>
+        public static string ChildrensClassParticipantsForm {
+            get {
+                return ResourceManager.GetString("ChildrensClassParticipantsForm", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to : .
         /// </summary>
         public static string Colon {
@@ -636,6 +654,24 @@ namespace PELVELIO.Presentation.LocalResources {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Junior youth group activity form.
+        /// </summary>
+        public static string JuniorYouthGroupActivityForm {
+            get {
+                return ResourceManager.GetString("JuniorYouthGroupActivityForm", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Junior youth group participants form.
+        /// </summary>
+        public static string JuniorYouthGroupParticipantsForm {
+            get {
+                return ResourceManager.GetString("JuniorYouthGroupParticipantsForm", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Find a location.
         /// </summary>
         public static string LocationFinder {
@@ -1010,6 +1046,24 @@ namespace PELVELIO.Presentation.LocalResources {
         public static string SRPInstitute {
             get {
                 return ResourceManager.GetString("SRPInstitute", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Study circle activity form.
+        /// </summary>
+        public static string StudyCircleActivityForm {
+            get {
+                return ResourceManager.GetString("StudyCircleActivityForm", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Study circle participants form.
+        /// </summary>
+        public static string StudyCircleParticipantsForm {
+            get {
+                return ResourceManager.GetString("StudyCircleParticipantsForm", resourceCulture);
             }
         }
 

@@ -59,9 +59,10 @@ namespace PELVELIO.Presentation.ViewModels
             }
         }
 
-        protected override void OnInitialize()
+        /// <summary>The import starts once the dialog has loaded, so that the dialog can close when it ends.</summary>
+        public override void ViewLoaded(object view, object context)
         {
-            base.OnInitialize();
+            base.ViewLoaded(view, context);
             _importer = new Srp21Importer(OnImportCompleted, OnProgressChanged);
             _importer.FromAreaFilePathAsync(_areaFilePath);
         }
