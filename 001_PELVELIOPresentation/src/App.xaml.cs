@@ -35,7 +35,7 @@ namespace PELVELIO.Presentation
                 x.For<IRestartable>().Use(this);
                 x.For<IViewStrategy>().Use<DefaultViewStrategy>();
                 x.For<IBinder>().Use<DefaultBinder>();
-                x.For<IWindowManager>().Use<WindowManager>();
+                x.For<IWindowManager>().Use(c => new WindowManager(c.GetInstance<IViewStrategy>(), c.GetInstance<IBinder>()));
             });
             var container = new StructureMapServiceLocator(ObjectFactory.Container);
             ServiceLocator.SetLocatorProvider(() => container);

@@ -1,4 +1,4 @@
-// Stand-in for the WPF Toolkit's DataGrid and DatePicker (namespace Microsoft.Windows.Controls): WPF's own controls,
+// Stand-in for the WPF Toolkit's DataGrid (namespace Microsoft.Windows.Controls), the one the views use: WPF's own,
 // under the toolkit's XAML namespace.
 using System.Windows.Markup;
 
@@ -7,10 +7,6 @@ using System.Windows.Markup;
 namespace Microsoft.Windows.Controls
 {
     public class DataGrid : System.Windows.Controls.DataGrid
-    {
-    }
-
-    public class DatePicker : System.Windows.Controls.DatePicker
     {
     }
 }

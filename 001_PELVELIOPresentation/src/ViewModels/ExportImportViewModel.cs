@@ -49,13 +49,14 @@ namespace PELVELIO.Presentation.ViewModels
             }
         }
 
-        private bool CanCancelImport
+        /// <summary>Whether the importer allows a cancel now.</summary>
+        public bool CanCancel
         {
             get { return _canCancel; }
-            set
+            private set
             {
                 _canCancel = value;
-                NotifyOfPropertyChange("CanCancelImport");
+                NotifyOfPropertyChange(() => CanCancel);
             }
         }
 
@@ -70,13 +71,13 @@ namespace PELVELIO.Presentation.ViewModels
         private void OnProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             Progress = e.ProgressPercentage;
-            CanCancelImport = (bool)e.UserState;
+            CanCancel = (bool)e.UserState;
         }
 
         private void OnImportCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             _importer = null;
-            CanCancelImport = false;
+            CanCancel = false;
             Mediator.Instance.NotifySubscribers(MediatorMessages.LocationAddUpdateDelete, null);
             if (e.Error != null)
                 Error = e.Error.Message;
@@ -84,15 +85,9 @@ namespace PELVELIO.Presentation.ViewModels
                 Close();
         }
 
-        [Caliburn.PresentationFramework.Filters.Dependencies("CanCancelImport")]
         public void Cancel()
         {
             _importer.CancelImport();
-        }
-
-        public bool CanCancel()
-        {
-            return CanCancelImport;
         }
 
         public override bool CanShutdown()
