@@ -19,9 +19,6 @@ namespace Caliburn.PresentationFramework.ApplicationModel
     public interface IPresenter : ISubordinate, INotifyPropertyChanged
     {
         string DisplayName { get; set; }
-        bool IsInitialized { get; }
-        bool IsActive { get; }
-        void Initialize();
         void Activate();
         void Deactivate();
         bool CanShutdown();
