@@ -1,7 +1,7 @@
 // Stand-in for the ReportViewer WinForms control and its LocalReport (namespace Microsoft.Reporting.WinForms). The
-// renderer is not rebuilt: the report takes its definition, data sources and parameters; a refresh shows the report's
-// name and the number of rows of each data source, and raises RenderingComplete once it has returned; print, export and render say that
-// this stand-in has no renderer.
+// renderer is not rebuilt: the report takes its definition and data sources (its parameters change only what a
+// renderer would draw); a refresh shows the report's name and the number of rows of each data source, and raises
+// RenderingComplete once it has returned; print, export and render say that this stand-in has no renderer.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +75,6 @@ namespace Microsoft.Reporting.WinForms
         }
 
         internal string Name { get; private set; }
-        internal IList<ReportParameter> Parameters { get; private set; }
         public Collection<ReportDataSource> DataSources { get; private set; }
         public IList<ReportParameter> OriginalParametersToDrillthrough { get; private set; }
 
@@ -89,9 +88,9 @@ namespace Microsoft.Reporting.WinForms
             Name = name == null ? "" : string.Concat(name.Descendants().Where(e => e.Name.LocalName == "Value").Select(e => e.Value));
         }
 
+        /// <summary>The parameters change only what a renderer would draw, and this stand-in draws none.</summary>
         public void SetParameters(IEnumerable<ReportParameter> parameters)
         {
-            Parameters = parameters.ToList();
         }
 
         public RenderingExtension[] ListRenderingExtensions()
