@@ -122,9 +122,10 @@ namespace Caliburn.PresentationFramework.DefaultConventions
 
         static DefaultBinder()
         {
-            // Elements made later, as those of item templates, are joined to their data context when they load.
-            EventManager.RegisterClassHandler(typeof(ButtonBase), FrameworkElement.LoadedEvent, new RoutedEventHandler(OnLoaded));
-            EventManager.RegisterClassHandler(typeof(Hyperlink), FrameworkContentElement.LoadedEvent, new RoutedEventHandler(OnLoaded));
+            // Elements made later, as those of item templates, are joined to their data context when they are clicked:
+            // WPF raises Click on the button or hyperlink itself, then runs its command.
+            EventManager.RegisterClassHandler(typeof(ButtonBase), ButtonBase.ClickEvent, new RoutedEventHandler(OnClick));
+            EventManager.RegisterClassHandler(typeof(Hyperlink), Hyperlink.ClickEvent, new RoutedEventHandler(OnClick));
         }
 
         public void Bind(object viewModel, object view, object context)
@@ -159,14 +160,14 @@ namespace Caliburn.PresentationFramework.DefaultConventions
         }
 
         /// <summary>
-        /// A named element of a bound view that loads later (as one of an item template) runs the method of the nearest
-        /// data context, from its own up to that of the view, that has a method of its name.
+        /// A named element of a bound view that was made later (as one of an item template) gets, at its first click, the
+        /// command of the nearest data context, from its own up to that of the view, that has a method of its name.
         /// </summary>
-        private static void OnLoaded(object sender, RoutedEventArgs e)
+        private static void OnClick(object sender, RoutedEventArgs e)
         {
             var element = (DependencyObject)sender;
             var command = element is ButtonBase ? ((ButtonBase)element).Command : ((Hyperlink)element).Command;
-            if (command != null || string.IsNullOrEmpty(NameOf(element))) return;
+            if (sender != e.OriginalSource || command != null || string.IsNullOrEmpty(NameOf(element))) return;
             var contexts = new List<object>();
             for (var ancestor = element; ancestor != null; ancestor = ParentOf(ancestor))
             {
