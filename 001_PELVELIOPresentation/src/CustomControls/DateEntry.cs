@@ -6,12 +6,13 @@ namespace PELVELIO.Presentation.CustomControls
 {
     /// <summary>
     /// Day, month and year boxes for a ValidatedDate. Each change of a box sets Date to a new ValidatedDate, so the
-    /// view model's setter (which validates) runs; a box that holds no number counts as 0.
+    /// view model's setter (which validates) runs; a box that holds no number counts as 0. The boxes show the date
+    /// again at each value the binding hands over, also when the view model hands back the same date changed in place.
     /// </summary>
     public class DateEntry : StackPanel
     {
         public static readonly DependencyProperty DateProperty = DependencyProperty.Register("Date", typeof(ValidatedDate), typeof(DateEntry),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnDateChanged));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, null, ShowDate));
 
         private readonly TextBox _day = new TextBox { Width = 30 };
         private readonly TextBox _month = new TextBox { Width = 30 };
@@ -37,16 +38,21 @@ namespace PELVELIO.Presentation.CustomControls
             set { SetValue(DateProperty, value); }
         }
 
-        private static void OnDateChanged(DependencyObject element, DependencyPropertyChangedEventArgs e)
+        /// <summary>
+        /// WPF coerces every value that it works out for Date, the same one included, where it raises a change only
+        /// for another one; so the boxes are filled here.
+        /// </summary>
+        private static object ShowDate(DependencyObject element, object value)
         {
             var entry = (DateEntry)element;
-            var date = (ValidatedDate)e.NewValue;
-            if (entry._editing) return;
+            var date = (ValidatedDate)value;
+            if (entry._editing) return value;
             entry._editing = true;
             entry._day.Text = date == null || date.Day == 0 ? "" : date.Day.ToString();
             entry._month.Text = date == null || date.Month == 0 ? "" : date.Month.ToString();
             entry._year.Text = date == null || date.Year == 0 ? "" : date.Year.ToString();
             entry._editing = false;
+            return value;
         }
 
         private void OnBoxChanged()

@@ -1,6 +1,6 @@
 /*
  * Pushes the values of a view's two-way bindings to their sources, so that the view model's validating setters run
- * and their errors reach the view's Validation.Error handler.
+ * and their errors reach the view's Validation.Error handler. A field that the view collapses writes nothing.
  */
 using System.Linq;
 using System.Windows;
@@ -31,7 +31,7 @@ namespace PELVELIO.Presentation.Utility
 
         private static void UpdateSource(DependencyObject element, string propertyName)
         {
-            if (element == null)
+            if (element == null || element is UIElement && ((UIElement)element).Visibility == Visibility.Collapsed)
                 return;
             var enumerator = element.GetLocalValueEnumerator();
             while (enumerator.MoveNext())

@@ -16,7 +16,7 @@ namespace PELVELIO.Presentation.ViewModels
 
         public JYGCopyParticipantsViewModel(JuniorYouthGroupViewModel owner)
         {
-            BookOptions = owner.ParticipationBookOptions.Where(b => b != owner.SelectedParticipationBook).ToList();
+            BookOptions = owner.ParticipationBookOptions.Where(b => !b.Equals(owner.SelectedParticipationBook)).ToList();
         }
 
         public override string DisplayName

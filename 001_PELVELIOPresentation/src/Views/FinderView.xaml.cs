@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Microsoft.Windows.Controls;
 using PELVELIO.Presentation.LocalResources;
 using PELVELIO.Presentation.ViewModels;
@@ -21,6 +22,13 @@ namespace PELVELIO.Presentation.Views
             var vm = resultGrid.DataContext as FinderViewModel;
             if (vm != null)
                 resultGrid.Columns[0].Header = GlobalRes.SortBy + vm.HeaderResultString;
+        }
+
+        private void resultRow_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            var vm = resultGrid.DataContext as FinderViewModel;
+            if (vm != null)
+                vm.DoubleClick();
         }
     }
 }
