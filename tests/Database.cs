@@ -58,7 +58,7 @@ namespace PELVELIO.Tests
             var restored = Start();
             // A new process starts without listeners; the tests start several times in one.
             typeof(IndexManager).GetProperty("ListenersInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false, null);
-            IndexManager.InitializeIndex(false);
+            IndexManager.InitializeIndex(restored);
             return restored;
         }
 

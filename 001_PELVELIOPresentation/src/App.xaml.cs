@@ -46,7 +46,7 @@ namespace PELVELIO.Presentation
         {
             bool restored;
             Initializer.InitializePersistenceLayer(out restored);
-            IndexManager.InitializeIndex();
+            IndexManager.InitializeIndex(restored);
             return new ShellViewModel();
         }
     }
