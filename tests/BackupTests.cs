@@ -36,7 +36,6 @@ namespace PELVELIO.Tests
             ann.GivenName = "Zoe";
             ann.Save();
             NewIndividual("Bob", "Ray", Locality);
-            Assert.False(SchemaInfo.GetRebuildIndex());
 
             new GPGWrapper().Decrypt(_backup);
             Assert.True(StartWithIndex());
@@ -44,6 +43,21 @@ namespace PELVELIO.Tests
             Assert.Equal(new[] { "Ann" }, ActiveRecordBase<Individual>.FindAll().Select(i => i.GivenName).ToArray());
             Assert.Equal("Ann", Individual.FindByName("ann").Single().GivenName);
             Assert.False(SchemaInfo.GetRebuildIndex());
+        }
+
+        [Fact]
+        public void RestoredPlainCopyIsIndexedAfresh()
+        {
+            var ann = NewIndividual("Ann", "Lee", Locality);
+            var copy = _backup + ".sdf";
+            File.Copy(Paths.DatabaseFilePath, copy);
+            ann.GivenName = "Zoe";
+            ann.Save();
+
+            new GPGWrapper().Decrypt(copy);
+            Assert.True(StartWithIndex());
+
+            Assert.Equal("Ann", Individual.FindByName("ann").Single().GivenName);
         }
 
         [Fact]

@@ -74,6 +74,10 @@ namespace PELVELIO.Tests
             Assert.Equal(8, Scalar("select [version] from schema_info"));
             Assert.Equal(1L, Scalar("select count(*) from schema_info"));
             Assert.Equal("first\n", Scalar("select [Comments] from individuals"));
+            Assert.Equal("Book3a", Scalar("select [ShortName] from activity_types where [Level] = @p0", "3 (G2)"));
+            Assert.Equal("Book3b_Name", Scalar("select [FullName] from activity_types where [Level] = @p0", "3 (G3)"));
+            Assert.Equal("ChildrensClassGrade6_Name", Scalar("select [FullName] from activity_types where [activity_category_id] = @p0 and [Level] = @p1", 3, "6"));
+            Assert.Equal("CoAnimator", Scalar("select [CoFacilitatorTitle] from activity_categories where [id] = @p0", 2));
 
             // At version 8 nothing runs again: M008's row is not added twice.
             MigrationManager.RunMigrations(_connectionString, "PELVELIO.Migrations");

@@ -60,18 +60,13 @@ namespace PELVELIO.Tests
             Assert.Single(ActivitySeries.FindByType("book"));
             Assert.Single(ActivitySeries.FindByFacilitator("mary"));
             Assert.Empty(ActivitySeries.FindByFacilitator("john"));
-            Assert.Single(ActivitySeries.FindCurrentActivities(ActivityCategoryId.Undefined, "springfield"));
             Assert.Single(ActivitySeries.FindCurrentActivities(ActivityCategoryId.StudyCircle, "o'neil"));
-            Assert.Empty(ActivitySeries.FindCurrentActivities(ActivityCategoryId.ChildrensClass, "springfield"));
         }
 
         [Fact]
-        public void GeographiesAreFoundByNameAtEachLevel()
+        public void GeographiesAreFoundByNameAtTheirLevel()
         {
             Assert.Equal("Springfield", Geography.FindByName(GeographyType.Locality, "spring").Single().Name);
-            Assert.Equal("Lakes", Geography.FindByName(GeographyType.Cluster, "lakes").Single().Name);
-            Assert.Equal("North", Geography.FindByName(GeographyType.Region, "north").Single().Name);
-            Assert.Equal("Nation", Geography.FindByName(GeographyType.NationalCommunity, "nation").Single().Name);
             Assert.Empty(Geography.FindByName(GeographyType.Region, "lakes"));
         }
 

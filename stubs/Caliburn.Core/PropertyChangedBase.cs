@@ -22,9 +22,7 @@ namespace Caliburn.Core
 
         public void NotifyOfPropertyChange<TProperty>(Expression<Func<TProperty>> property)
         {
-            var body = property.Body as UnaryExpression;
-            var member = (MemberExpression)(body != null ? body.Operand : property.Body);
-            NotifyOfPropertyChange(member.Member.Name);
+            NotifyOfPropertyChange(((MemberExpression)property.Body).Member.Name);
         }
     }
 }

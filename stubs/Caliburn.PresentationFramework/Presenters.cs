@@ -211,11 +211,6 @@ namespace Caliburn.PresentationFramework.ApplicationModel
             completed(true);
         }
 
-        public override bool CanShutdown()
-        {
-            return _presenters.All(p => p.CanShutdown());
-        }
-
         public override void Shutdown()
         {
             foreach (var presenter in _presenters.ToList())

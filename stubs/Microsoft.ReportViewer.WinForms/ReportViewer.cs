@@ -36,11 +36,9 @@ namespace Microsoft.Reporting.WinForms
     {
         public ReportParameter(string name, string value)
         {
-            Name = name;
             Values = new List<string> { value };
         }
 
-        public string Name { get; private set; }
         public IList<string> Values { get; private set; }
     }
 
@@ -116,11 +114,6 @@ namespace Microsoft.Reporting.WinForms
 
     public class DrillthroughEventArgs : EventArgs
     {
-        public DrillthroughEventArgs(Report report)
-        {
-            Report = report;
-        }
-
         public bool Cancel { get; set; }
         public Report Report { get; private set; }
     }

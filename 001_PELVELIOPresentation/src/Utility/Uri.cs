@@ -1,5 +1,5 @@
 /*
- * The type that several view models alias as Uri; none of them uses a member of it.
+ * The type that several view models alias as Uri.
  */
 namespace PELVELIO.Presentation.Utility
 {

@@ -16,8 +16,8 @@ namespace PELVELIO.Presentation.Utility
         }
 
         /// <param name="requiredFields">The part that must be given.</param>
-        /// <param name="unused">Every caller passes false; no caller shows what true would change.</param>
-        public ValidatedDate(RequiredDateFields requiredFields, bool unused)
+        /// <param name="flag">Passed as false.</param>
+        public ValidatedDate(RequiredDateFields requiredFields, bool flag)
         {
             _requiredFields = requiredFields;
         }

@@ -8,7 +8,7 @@ namespace PELVELIO.Presentation.ViewModels
 {
     /// <summary>
     /// Imports an SRP 2.1 area file while the dialog shows its progress; Cancel stops it while the importer allows.
-    /// When it is done the new locations and individuals are announced and the dialog closes; an error stays shown.
+    /// When it is done the new locations are announced and the dialog closes; an error stays shown.
     /// </summary>
     internal class ExportImportViewModel : Presenter
     {

@@ -28,7 +28,6 @@ namespace PELVELIO.Presentation.ViewModels
 	{
 	}
 
-	// Its base class, its view, its task menu and title are those of FrontPageViewModel.cs.
 	partial class FrontPageViewModel
 	{
 		public string Introduction { get; private set; }
