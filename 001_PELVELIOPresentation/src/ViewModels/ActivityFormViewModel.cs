@@ -248,6 +248,8 @@ namespace PELVELIO.Presentation.ViewModels
 
             set
             {
+                if (value == ActivitySeries.IsCompleted)
+                    return;
                 ActivitySeries.SetCompleted(value);
                 NotifyOfPropertyChange(() => IsCompletedStatus);
                 NotifyOfPropertyChange(() => Participants);

@@ -92,7 +92,7 @@ namespace PELVELIO.Presentation.ViewModels
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Activity.GetHashCode();
 		}
 	}
 }

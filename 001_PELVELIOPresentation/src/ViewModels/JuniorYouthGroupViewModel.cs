@@ -220,7 +220,7 @@ namespace PELVELIO.Presentation.ViewModels {
         #endregion
         public override string DisplayName {
             get {
-                if ( this.Mode != FormMode.Open && this.CurrentBook == null ) {
+                if ( this.Mode != FormMode.Open && this.CurrentBook == null && this.ActivitySeries.Location != null ) {
                     return this.ActivityCategoryName +
                            GlobalRes.Colon +
                            this.ActivitySeries.Location.Name;
