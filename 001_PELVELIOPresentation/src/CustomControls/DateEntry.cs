@@ -32,6 +32,13 @@ namespace PELVELIO.Presentation.CustomControls
         /// <summary>Whether the date must have a year.</summary>
         public bool YearRequired { get; set; }
 
+        /// <summary>Whether the date is a month and year only: the day box is not shown.</summary>
+        public bool MonthAndYearOnly
+        {
+            get { return _day.Visibility == Visibility.Collapsed; }
+            set { _day.Visibility = value ? Visibility.Collapsed : Visibility.Visible; }
+        }
+
         public ValidatedDate Date
         {
             get { return (ValidatedDate)GetValue(DateProperty); }

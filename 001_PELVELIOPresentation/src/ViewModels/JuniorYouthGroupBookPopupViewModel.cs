@@ -141,7 +141,7 @@ namespace PELVELIO.Presentation.ViewModels
 		public void Cancel()
 		{
 			StudyActivity.StartDate = _initialStartDate;
-			StudyActivity.EndDate = _initialEndDate;
+			StudyActivity.SetCompletedDate(_initialEndDate);
 			Close();
 		}
 
