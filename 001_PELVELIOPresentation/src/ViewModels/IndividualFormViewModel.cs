@@ -434,6 +434,7 @@ namespace PELVELIO.Presentation.ViewModels
             NonDirtyFields.Add("ActivityHistoryItems");
             NonDirtyFields.Add("SelectedActivityCategory");
             NonDirtyFields.Add("Courses");
+            NonDirtyFields.Add("ActivityHistoryItemCount");
             NonDirtyFields.Add("SelectedLocation");
             Mediator.Instance.Subscribe(MediatorMessages.ActivityAddUpdateDelete, OnActivityChanged);
             Mediator.Instance.Subscribe(MediatorMessages.LocationAddUpdateDelete, OnLocalityChanged);
@@ -515,6 +516,7 @@ namespace PELVELIO.Presentation.ViewModels
         {
             if (Mode == FormMode.New) return;
             if (!ActiveRecordBase<Individual>.Exists(Individual.Id)) CloseWithoutSave();
+            else OnActivityChanged(param);
         }
 
         private void OnActivityChanged(object param)
@@ -529,6 +531,7 @@ namespace PELVELIO.Presentation.ViewModels
                 InitializeActivityHistoryItems();
                 NotifyOfPropertyChange(() => ActivityHistoryItems);
                 NotifyOfPropertyChange(() => Courses);
+                NotifyOfPropertyChange(() => ActivityHistoryItemCount);
             }
         }
 
