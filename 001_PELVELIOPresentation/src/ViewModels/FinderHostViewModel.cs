@@ -204,7 +204,7 @@ namespace PELVELIO.Presentation.ViewModels
         public static FinderHostViewModel CreateLocationFinderHost(FinderMode mode)
         {
             var finderHost = new FinderHostViewModel(mode) { DisplayName = LocationRes.FinderTitle };
-            finderHost.Finders = new ObservableCollection<FinderViewModel> { new LocationFinderByNameViewModel() };
+            finderHost.Finders = new ObservableCollection<FinderViewModel> { new LocationFinderByNameViewModel(), new LocationFinderByDrillViewModel() };
             finderHost.SelectedFinder = finderHost.Finders[0];
             return finderHost;
         }
@@ -221,7 +221,7 @@ namespace PELVELIO.Presentation.ViewModels
         {
             var finderHost = new FinderHostViewModel(mode) { DisplayName = LocationRes.FinderTitle };
             finderHost.Finders = new ObservableCollection<FinderViewModel>
-                                     { new LocationFinderByNameViewModel(searchParameter) };
+                                     { new LocationFinderByNameViewModel(searchParameter), new LocationFinderByDrillViewModel(searchParameter) };
             finderHost.SelectedFinder = finderHost.Finders[0];
             return finderHost;
         }
