@@ -75,17 +75,22 @@ namespace PELVELIO.Presentation.Utility
     {
 			// Pages must be rendered before the dialog, because printing fires PrintPage, which
 			// reads _printStreams.
-			ExportForPrinting(report);
+			try
+			{
+				ExportForPrinting(report);
 
-      PrintDocument doc = new PrintDocument();
-      doc.PrintPage += PrintPage;
+				PrintDocument doc = new PrintDocument();
+				doc.PrintPage += PrintPage;
 
-			var dialogsManager = ObjectFactory.GetInstance<IDialogManager>();
-			dialogsManager.ShowPrintDialog(doc);
-		
-			// Runs whether the user printed or cancelled, closing the page streams and resetting
-			// the counter so the next Print starts at page 0.
-			CleanupPrintingExport();
+				var dialogsManager = ObjectFactory.GetInstance<IDialogManager>();
+				dialogsManager.ShowPrintDialog(doc);
+			}
+			finally
+			{
+				// Runs whether the user printed, cancelled or printing failed, closing the page
+				// streams and resetting the counter so the next Print starts at page 0.
+				CleanupPrintingExport();
+			}
     }
 
     /// <summary>
@@ -145,8 +150,10 @@ namespace PELVELIO.Presentation.Utility
 		[SuppressMessage("Reliability", "CA2000:Dispose objects before losing scope")]
 		private void PrintPage(object sender, PrintPageEventArgs ev)
     {
-      Metafile pageImage = new Metafile(_printStreams[_currentPrintingPage]);
-			ev.Graphics.DrawImage(pageImage, ev.PageBounds);
+      using (Metafile pageImage = new Metafile(_printStreams[_currentPrintingPage]))
+			{
+				ev.Graphics.DrawImage(pageImage, ev.PageBounds);
+			}
 
 			_currentPrintingPage++;
 			// With 3 streams, after page 0 the counter is 1 and more pages follow; after page 2 it

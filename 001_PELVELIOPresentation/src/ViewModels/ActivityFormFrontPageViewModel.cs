@@ -307,8 +307,7 @@ namespace PELVELIO.Presentation.ViewModels
                 var x = from a in CurrentActivities
                         where individual.Equals(a.Facilitator)
                         select a;
-                var ac = x.FirstOrDefault();
-                if (ac != null)
+                foreach (var ac in x)
                 {
                     using (new SessionScope())
                     {
@@ -330,8 +329,7 @@ namespace PELVELIO.Presentation.ViewModels
                 var x = from a in CurrentActivities
                         where individual.Equals(a.Facilitator)
                         select a;
-                var ac = x.FirstOrDefault();
-                if (ac != null)
+                foreach (var ac in x)
                 {
                         ac.Facilitator=null;
                 }

@@ -859,7 +859,9 @@ namespace PELVELIO.Presentation.ViewModels
             // load data fields in Open mode
             if (Mode == FormMode.Open)
             {
-                Book = BookOptions.First(x => x.ActivityType.Equals(ActivitySeries.Type));
+                var book = BookOptions.FirstOrDefault(x => x.ActivityType.Equals(ActivitySeries.Type));
+                if (book != null)
+                    Book = book;
 
                 if (ActivitySeries.StartDate != null)
                 {

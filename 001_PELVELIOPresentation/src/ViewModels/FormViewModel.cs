@@ -139,7 +139,7 @@ namespace PELVELIO.Presentation.ViewModels
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Mode == FormMode.New ? GetType().GetHashCode() : base.GetHashCode();
         }
         #endregion
 

@@ -133,9 +133,15 @@ namespace PELVELIO.Presentation.ViewModels
                     File.Delete(filePath);
                 bool rebuild = SchemaInfo.GetRebuildIndex();
                 SchemaInfo.SetRebuildIndex(true);
-                GPGWrapper g = new GPGWrapper();
-                g.Encrypt(filePath);
-                SchemaInfo.SetRebuildIndex(rebuild);
+                try
+                {
+                    GPGWrapper g = new GPGWrapper();
+                    g.Encrypt(filePath);
+                }
+                finally
+                {
+                    SchemaInfo.SetRebuildIndex(rebuild);
+                }
                 dlgMgr.ShowMessage(String.Format(GlobalRes.BackupDatabaseSuccessful + "{0}{0}{1}", "\n", filePath), 
                                    GlobalRes.BackupDatabase, MessageBoxButton.OK, MessageBoxImage.Information);
             }

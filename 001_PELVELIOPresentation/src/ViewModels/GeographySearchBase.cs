@@ -43,8 +43,8 @@ namespace PELVELIO.Presentation.ViewModels
         public SubdivisionSearch()
         {
             LinkText = LocationRes.FindNeighborhood;
-            ParamName = GeographyTypeConverter.ConvertGeographyType(GeographyType.Locality);
-            Type = GeographyType.Locality;
+            ParamName = GeographyTypeConverter.ConvertGeographyType(GeographyType.Subdivision);
+            Type = GeographyType.Subdivision;
         }
     }
 

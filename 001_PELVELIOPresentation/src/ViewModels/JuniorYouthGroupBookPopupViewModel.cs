@@ -20,6 +20,7 @@ namespace PELVELIO.Presentation.ViewModels
 	{
 		private DateTime? _initialStartDate;
 		private DateTime? _initialEndDate;
+		private ActivityType _initialType;
 
 		private ValidatedDate _startDate = new ValidatedDate();
 		public ActivitySeries StudyActivity { get; set; }
@@ -113,6 +114,7 @@ namespace PELVELIO.Presentation.ViewModels
 		{
 			_initialStartDate = StudyActivity.StartDate;
 			_initialEndDate = StudyActivity.EndDate;
+			_initialType = StudyActivity.Type;
 
 			if(StudyActivity.StartDate != null)
 			{
@@ -142,6 +144,7 @@ namespace PELVELIO.Presentation.ViewModels
 		{
 			StudyActivity.StartDate = _initialStartDate;
 			StudyActivity.SetCompletedDate(_initialEndDate);
+			StudyActivity.Type = _initialType;
 			Close();
 		}
 

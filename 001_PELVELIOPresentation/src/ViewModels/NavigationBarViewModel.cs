@@ -99,6 +99,7 @@ namespace PELVELIO.Presentation.ViewModels
         protected override void OnShutdown()
         {
             Mediator.Instance.Unsubscribe(MediatorMessages.FocusTaskCentreNavigationItem, OnFocusTaskCentreNavigationItem);
+            _timer.Dispose();
             base.OnShutdown();
         }
 
