@@ -127,6 +127,13 @@ namespace PELVELIO.Tests
                 circle.Save();
             }
             Assert.Single(ActivitySeries.FindById(circle.Id).Participation);
+
+            using (new SessionScope())
+            {
+                circle = ActiveRecordBase<ActivitySeries>.Find(circle.Id);
+                circle.SetParticipants(new[] { bob });
+            }
+            Assert.Equal("Bob", ActivitySeries.FindById(circle.Id).Participation.Single().Individual.GivenName);
         }
 
         [Fact]

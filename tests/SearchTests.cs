@@ -47,6 +47,7 @@ namespace PELVELIO.Tests
             Assert.Empty(Individual.FindByName("john neil"));
             Assert.Equal(new[] { "Mary" }, Names(Individual.FindByName("o'neil")));
             Assert.Equal(new[] { "John" }, Names(Individual.FindByName("\"smith\"")));
+            Assert.Equal(new[] { "John" }, Names(Individual.FindByName("\"smith")));
             Assert.Equal(new[] { "John" }, Names(Individual.FindByAddress("elm")));
             Assert.Equal(new[] { "Mary" }, Names(Individual.FindByLocalityName("shelby")));
             Assert.Equal(new[] { "John", "Mary" }, Names(Individual.FindByActivityType("ruhi")));

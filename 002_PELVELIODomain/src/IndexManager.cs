@@ -133,28 +133,30 @@ namespace PELVELIO.Domain
             {
                 try
                 {
-                    var session = ActiveRecordMediator.GetSessionFactoryHolder().CreateSession(typeof (ActiveRecordBase));
-                    var ftSession = Search.CreateFullTextSession(session);
-                    int batchNum = 0;
-                    while (true)
+                    using (var session = ActiveRecordMediator.GetSessionFactoryHolder().CreateSession(typeof (ActiveRecordBase)))
                     {
-                        ICriteria criteria = ftSession.CreateCriteria<T>()
-                            .SetFirstResult(batchNum*1000)
-                            .SetMaxResults(1000);
-                        batchNum++;
+                        var ftSession = Search.CreateFullTextSession(session);
+                        int batchNum = 0;
+                        while (true)
+                        {
+                            ICriteria criteria = ftSession.CreateCriteria<T>()
+                                .SetFirstResult(batchNum*1000)
+                                .SetMaxResults(1000);
+                            batchNum++;
 
-                        ITransaction tx = ftSession.BeginTransaction();
-                        IList<T> results = criteria.List<T>();
-                        if (results.Count == 0)
-                        {
-                            tx.Rollback();
-                            break;
+                            ITransaction tx = ftSession.BeginTransaction();
+                            IList<T> results = criteria.List<T>();
+                            if (results.Count == 0)
+                            {
+                                tx.Rollback();
+                                break;
+                            }
+                            foreach (T item in results)
+                            {
+                                ftSession.Index(item);
+                            }
+                            tx.Commit();
                         }
-                        foreach (T item in results)
-                        {
-                            ftSession.Index(item);
-                        }
-                        tx.Commit();
                     }
                 }
                 catch (Exception)
@@ -182,11 +184,13 @@ namespace PELVELIO.Domain
 
         private static void PurgeIndex<T>() where T : ActiveRecordBase
         {
-            var session = ActiveRecordMediator.GetSessionFactoryHolder().CreateSession(typeof(ActiveRecordBase));
-            var ftSession = Search.CreateFullTextSession(session);
-            var transaction = ftSession.BeginTransaction();
-            ftSession.PurgeAll(typeof (T));
-            transaction.Commit();
+            using (var session = ActiveRecordMediator.GetSessionFactoryHolder().CreateSession(typeof(ActiveRecordBase)))
+            {
+                var ftSession = Search.CreateFullTextSession(session);
+                var transaction = ftSession.BeginTransaction();
+                ftSession.PurgeAll(typeof (T));
+                transaction.Commit();
+            }
         }
     }
 }

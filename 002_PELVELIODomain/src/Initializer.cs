@@ -56,8 +56,10 @@ namespace PELVELIO.Domain
 
       if (!File.Exists(dataPaths.DatabaseFilePath))
       {
-        var engine = new System.Data.SqlServerCe.SqlCeEngine(connectionString);
-        engine.CreateDatabase();
+        using (var engine = new System.Data.SqlServerCe.SqlCeEngine(connectionString))
+        {
+          engine.CreateDatabase();
+        }
 
         ActiveRecordStarter.CreateSchemaFromFile(@"Scripts\baseline.sql");
 
@@ -1729,7 +1731,7 @@ namespace PELVELIO.Domain
       new ActivityType { Category = studyCircleCategory, Level = "2", ShortNameKey = "Book2", FullNameKey = "Book2_Name" }.Create();
       new ActivityType { Category = studyCircleCategory, Level = "3", ShortNameKey = "Book3", FullNameKey = "Book3_Name" }.Create();
       new ActivityType { Category = studyCircleCategory, Level = "3 (G2)", ShortNameKey = "Book3a", FullNameKey = "Book3a_Name" }.Create();
-      new ActivityType { Category = studyCircleCategory, Level = "3 (G3)", ShortNameKey = "Book3b", FullNameKey = "Book3a_Name" }.Create();
+      new ActivityType { Category = studyCircleCategory, Level = "3 (G3)", ShortNameKey = "Book3b", FullNameKey = "Book3b_Name" }.Create();
       new ActivityType { Category = studyCircleCategory, Level = "4", ShortNameKey = "Book4", FullNameKey = "Book4_Name" }.Create();
       new ActivityType { Category = studyCircleCategory, Level = "5", ShortNameKey = "Book5", FullNameKey = "Book5_Name" }.Create();
       new ActivityType { Category = studyCircleCategory, Level = "6", ShortNameKey = "Book6", FullNameKey = "Book6_Name" }.Create();

@@ -44,6 +44,7 @@ namespace PELVELIO.Domain.Import
 
         public void FromAreaFilePathAsync(string path)
         {
+            _backgroundWorker.DoWork -= DoWork;
             _backgroundWorker.DoWork += DoWork;
             _backgroundWorker.RunWorkerAsync(path);
         }
@@ -78,6 +79,7 @@ namespace PELVELIO.Domain.Import
                     if (_backgroundWorker.CancellationPending)
                     {
                         transaction.VoteRollBack();
+                        eh.Cancel = true;
                     }
                     CanCancel = false;
                 }

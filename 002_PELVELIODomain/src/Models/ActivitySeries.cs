@@ -169,7 +169,7 @@ namespace PELVELIO.Domain.Models
 
         public void SetParticipants(IEnumerable<Individual> individuals)
         {
-            Participation = new List<ActivityParticipation>();
+            Participation.Clear();
             string error;
             foreach (Individual individual in individuals)
             {

@@ -138,8 +138,9 @@ namespace PELVELIO.Domain.Models
       // remove leading and trailing whitespaces and escape query string
       searchString = searchString.Trim();
       searchString = QueryParser.Escape(searchString);
-      // except for the ones in quotes; these are left in their un-escaped form
-      searchString = searchString.Replace("\\\"", "\"");
+      // except for the ones in quotes, when they pair up; these are left in their un-escaped form
+      if (searchString.Count(c => c == '"') % 2 == 0)
+        searchString = searchString.Replace("\\\"", "\"");
 
       // regex: find all quoted strings or separate words
       var searchRegExPattern = @"""[^""]*""|\S+";
