@@ -26,6 +26,10 @@ namespace PELVELIO.Migrations
                 CurrentTransaction.Rollback();
                 throw;
             }
+            finally
+            {
+                CurrentTransaction.Dispose();
+            }
         }
 
         protected virtual void OnRun()

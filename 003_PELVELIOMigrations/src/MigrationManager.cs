@@ -21,18 +21,20 @@ namespace PELVELIO.Migrations
         {
             int currentVersion = 0;
 
-            var command = new SqlCeCommand("select [version] from schema_info",
-                Connection);
-            try
+            using (var command = new SqlCeCommand("select [version] from schema_info",
+                Connection))
             {
-                currentVersion = (int)command.ExecuteScalar();
-            }
-            catch (SqlCeException ex)
-            {
-                if (ex.Message == "The specified table does not exist. [ schema_info ]")
-                    currentVersion = -1;
-                else
-                    throw;
+                try
+                {
+                    currentVersion = (int)command.ExecuteScalar();
+                }
+                catch (SqlCeException ex)
+                {
+                    if (ex.Message == "The specified table does not exist. [ schema_info ]")
+                        currentVersion = -1;
+                    else
+                        throw;
+                }
             }
 
             return currentVersion;
