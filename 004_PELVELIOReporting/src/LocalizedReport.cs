@@ -25,11 +25,12 @@ namespace PELVELIO.Reporting
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
 
-            Stream embeddedReportStream;
             try
             {
-                embeddedReportStream = ResourceLoader.GetEmbeddedFile(Assembly.GetExecutingAssembly(), ReportPath);
-                xmlDoc.Load(embeddedReportStream);
+                using (Stream embeddedReportStream = ResourceLoader.GetEmbeddedFile(Assembly.GetExecutingAssembly(), ReportPath))
+                {
+                    xmlDoc.Load(embeddedReportStream);
+                }
             }
             catch (XmlException)
             {
