@@ -2,13 +2,7 @@
  * Sets out what every finder result exposes: a main string, a substring, a location text and the
  * model entity behind it. Also names the three modes a finder can run in.
  */
-using Caliburn.PresentationFramework;
-using Caliburn.PresentationFramework.ApplicationModel;
-using Caliburn.PresentationFramework.Commands;
-using Castle.ActiveRecord;
 using PELVELIO.Domain.Models;
-using PELVELIO.Presentation.Utility;
-using PELVELIO.Presentation.ViewModels.Finders;
 
 namespace PELVELIO.Presentation.ViewModels
 {

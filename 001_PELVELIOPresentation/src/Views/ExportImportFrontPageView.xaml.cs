@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace PELVELIO.Presentation.Views
 {
     /// <summary>
-    /// Interaction logic for ExportImportViewFrontPage.xaml
+    /// Interaction logic for ExportImportFrontPageView.xaml
     /// </summary>
     public partial class ExportImportFrontPageView : UserControl
     {

@@ -1,13 +1,3 @@
-using System;
-using Caliburn.PresentationFramework.ApplicationModel;
-using Castle.ActiveRecord;
-using PELVELIO.Domain.Models;
-using System.Collections.ObjectModel;
-using PELVELIO.Presentation.Utility;
-using StructureMap;
-using Uri=PELVELIO.Presentation.Utility.Uri;
-
-
 namespace PELVELIO.Presentation.ViewModels
 {
 	/// <summary>
