@@ -6,7 +6,6 @@ using PELVELIO.Presentation.ViewModels.Finders;
 using PELVELIO.Presentation.Views;
 using ActivityRes=PELVELIO.Presentation.LocalResources.ActivityRes;
 using GlobalRes=PELVELIO.Presentation.LocalResources.GlobalRes;
-using Uri=PELVELIO.Presentation.Utility.Uri;
 
 namespace PELVELIO.Presentation.ViewModels
 {

@@ -9,9 +9,6 @@ using PELVELIO.Presentation.ViewModels;
 using PELVELIO.Presentation.Utility;
 using StructureMap;
 
-using ARBase = Castle.ActiveRecord.ActiveRecordBase;
-using ARID = Castle.ActiveRecord.PrimaryKeyAttribute;
-using ARProp = Castle.ActiveRecord.PropertyAttribute;
 using System.Windows;
 using Caliburn.PresentationFramework.ApplicationModel;
 
@@ -972,11 +969,11 @@ namespace PELVELIO.Presentation.ViewModels
                 facil.Individual = individual;
             }
 
-            bool temp = Dirty;
+            bool oldDirty = Dirty;
             NotifyOfPropertyChange(() => ParticipantListCounts);
             NotifyOfPropertyChange(() => Participants);
             NotifyOfPropertyChange(() => Facilitators);
-            Dirty = temp;
+            Dirty = oldDirty;
         }
 
         /// <summary>
@@ -988,10 +985,10 @@ namespace PELVELIO.Presentation.ViewModels
             ActivitySeries.Participation = new List<ActivityParticipation>(ActivitySeries.Participation);
             ActivitySeries.Facilitation = new List<ActivityFacilitation>(ActivitySeries.Facilitation);
 
-            bool temp = Dirty;
+            bool oldDirty = Dirty;
             RemoveParticipant((Individual)param, true);
             RemoveFacilitator((Individual)param, true);
-            Dirty = temp;
+            Dirty = oldDirty;
         }
 
         /// <summary>
@@ -1010,11 +1007,11 @@ namespace PELVELIO.Presentation.ViewModels
             else if (param is Locality)
             {
                 // get the original version of the updated locality
-                Locality loc1 = (Locality)param;
-                Locality loc2 = null;
+                Locality updatedLocality = (Locality)param;
+                Locality refreshedLocality = null;
                 try
                 {
-                    loc2 = ActiveRecordBase<Locality>.Find(loc1.Id);
+                    refreshedLocality = ActiveRecordBase<Locality>.Find(updatedLocality.Id);
                 }
                 catch(NotFoundException)
                 {
@@ -1023,15 +1020,15 @@ namespace PELVELIO.Presentation.ViewModels
 
                 // find all the participants and facilitators, and fix their locality
                 // reference to point to the updated object
-                UpdateParticipationWithLocalityChange(ActivitySeries, loc1.Id, loc2);
-                UpdateFacilitationWithLocalityChange(ActivitySeries, loc1.Id, loc2);
+                UpdateParticipationWithLocalityChange(ActivitySeries, updatedLocality.Id, refreshedLocality);
+                UpdateFacilitationWithLocalityChange(ActivitySeries, updatedLocality.Id, refreshedLocality);
 
-                bool temp = Dirty;
+                bool oldDirty = Dirty;
                 NotifyOfPropertyChange(() => DisplayName); 
                 NotifyOfPropertyChange(() => Participants);
                 NotifyOfPropertyChange(() => ParticipantListCounts);
                 NotifyOfPropertyChange(() => Facilitators);
-                Dirty = temp;
+                Dirty = oldDirty;
             }
         }
 

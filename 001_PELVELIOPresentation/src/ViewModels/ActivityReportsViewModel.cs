@@ -1,7 +1,6 @@
 using Caliburn.PresentationFramework.ApplicationModel;
 using PELVELIO.Presentation.LocalResources;
 using PELVELIO.Presentation.Utility;
-using Uri=PELVELIO.Presentation.Utility.Uri;
 
 
 namespace PELVELIO.Presentation.ViewModels

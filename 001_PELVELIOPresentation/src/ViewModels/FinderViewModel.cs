@@ -7,7 +7,6 @@ using PELVELIO.Presentation.LocalResources;
 using PELVELIO.Presentation.Utility;
 using PELVELIO.Presentation.ViewModels.Finders;
 using PELVELIO.Presentation.Views;
-using Uri=PELVELIO.Presentation.Utility.Uri;
 
 namespace PELVELIO.Presentation.ViewModels
 {

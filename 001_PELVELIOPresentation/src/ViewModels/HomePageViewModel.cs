@@ -3,7 +3,6 @@ using Caliburn.PresentationFramework.ApplicationModel;
 using PELVELIO.Domain.Models;
 using PELVELIO.Presentation.Utility;
 using PELVELIO.Presentation.LocalResources;
-using Uri=PELVELIO.Presentation.Utility.Uri;
 
 namespace PELVELIO.Presentation.ViewModels
 {

@@ -122,7 +122,7 @@ namespace PELVELIO.Presentation.ViewModels
 
         public IList<ActiveRecordBase> Search(string searchString)
         {
-            return (IList<ActiveRecordBase>) Individual.FindByActivityType(searchString);
+            return Individual.FindByActivityType(searchString);
         }
 
         #endregion

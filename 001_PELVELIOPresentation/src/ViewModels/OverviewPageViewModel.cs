@@ -6,7 +6,6 @@ using PELVELIO.Domain.Models;
 using System.Windows;
 using PELVELIO.Presentation.LocalResources;
 using PELVELIO.Presentation.Utility;
-using Uri=PELVELIO.Presentation.Utility.Uri;
 
 namespace PELVELIO.Presentation.ViewModels
 {

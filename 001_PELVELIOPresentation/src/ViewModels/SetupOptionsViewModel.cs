@@ -4,7 +4,6 @@ using PELVELIO.Presentation.LocalResources;
 using PELVELIO.Presentation.Properties;
 using PELVELIO.Presentation.Utility;
 using StructureMap;
-using Uri=PELVELIO.Presentation.Utility.Uri;
 using System.Windows;
 
 namespace PELVELIO.Presentation.ViewModels

@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Caliburn.Core.Invocation;
 using Caliburn.PresentationFramework.ApplicationModel;
 using Caliburn.PresentationFramework.Filters;
 
@@ -46,7 +46,7 @@ namespace PELVELIO.Presentation.ViewModels
     /// </summary>
     public partial class TaskMenuSection
     {
-        private readonly System.Collections.Generic.IList<TaskMenuItem> _menuItems = new System.Collections.Generic.List<TaskMenuItem>();
+        private readonly IList<TaskMenuItem> _menuItems = new List<TaskMenuItem>();
         private bool _visibility = true;
         /// <summary>
         /// The section's title
@@ -69,7 +69,7 @@ namespace PELVELIO.Presentation.ViewModels
             }
         }
 
-        public System.Boolean Visibility
+        public bool Visibility
         {
             get { return _visibility; }
             set { _visibility = value;}
@@ -79,7 +79,7 @@ namespace PELVELIO.Presentation.ViewModels
         /// <summary>
         /// A list of menu items that belong to this section.
         /// </summary>
-        public System.Collections.Generic.IList<TaskMenuItem> MenuItems
+        public IList<TaskMenuItem> MenuItems
         {
             get { return _menuItems; }
         }

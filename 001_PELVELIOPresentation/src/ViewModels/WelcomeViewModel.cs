@@ -39,19 +39,19 @@ namespace PELVELIO.Presentation.ViewModels
 
         public void GetStarted()
         {            
-            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, (GettingStartedPageViewModel) new GettingStartedPageViewModel());            
+            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new GettingStartedPageViewModel());            
             Close();           
         }
 
         public void GoToOverview()
         {            
-            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, (OverviewPageViewModel)new OverviewPageViewModel());            
+            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new OverviewPageViewModel());            
             Close();           
         }
 
         public void GoToQuickStart()
         {
-            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, (HomePageViewModel) new HomePageViewModel());
+            Mediator.Instance.NotifySubscribers(MediatorMessages.OpenViewModel, new HomePageViewModel());
             Close();            
         }
     }

@@ -1,9 +1,0 @@
-/*
- * The type that several view models alias as Uri.
- */
-namespace PELVELIO.Presentation.Utility
-{
-    internal static class Uri
-    {
-    }
-}
