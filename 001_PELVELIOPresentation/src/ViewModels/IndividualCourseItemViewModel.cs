@@ -116,7 +116,7 @@ namespace PELVELIO.Presentation.ViewModels
 				orderby (participation.DateCompleted ?? DateTime.MinValue)
 				select participation;
 
-			return participationForActivityType.ToList(); ;
+			return participationForActivityType.ToList();
 		}
 
 		private void SetParticipationCompletion(bool completed)
