@@ -32,7 +32,7 @@ namespace PELVELIO.Domain
         {
             var dataPaths = ObjectFactory.GetInstance<IDataPaths>();
             var indexFolder = new DirectoryInfo(dataPaths.IndexFolderPath);
-            InititalizeIndexListeners();
+            InitializeIndexListeners();
             if (SchemaInfo.GetRebuildIndex() || force)
             {
                 if (indexFolder.Exists)
@@ -85,23 +85,23 @@ namespace PELVELIO.Domain
             PurgeIndex<ActivitySeries>();
         }
 
-        private static void InititalizeIndexListeners()
+        private static void InitializeIndexListeners()
         {
             if (!ListenersInitialized)
             {
-                var fuListener =
+                var fullTextListener =
                     new FullTextIndexEventListener();
                 var sessionHolder =
                     ActiveRecordMediator.GetSessionFactoryHolder();
                 var cfg = sessionHolder.GetConfiguration(
                     typeof(ActiveRecordBase));
-                fuListener.Initialize(cfg);
+                fullTextListener.Initialize(cfg);
                 cfg.SetListener(
-                    NHibernate.Event.ListenerType.PostInsert, fuListener);
+                    NHibernate.Event.ListenerType.PostInsert, fullTextListener);
                 cfg.SetListener(
-                    NHibernate.Event.ListenerType.PostUpdate, fuListener);
+                    NHibernate.Event.ListenerType.PostUpdate, fullTextListener);
                 cfg.SetListener(
-                    NHibernate.Event.ListenerType.PostDelete, fuListener);
+                    NHibernate.Event.ListenerType.PostDelete, fullTextListener);
                 ListenersInitialized = true;
             }
         }

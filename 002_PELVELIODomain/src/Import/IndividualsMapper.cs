@@ -12,29 +12,29 @@ namespace PELVELIO.Domain.Import
         public override void MapDataTable(DataTable table, Func<int, bool> reportProgress)
         {
             var existingIndividuals = ActiveRecordBase<Individual>.FindAll();
-            foreach (DataRow column in table.Rows)
+            foreach (DataRow row in table.Rows)
             {
                 if(!reportProgress(1))
                 {
                     break;
                 }
 
-                if(HasParticipationInstitute(column))
+                if(HasParticipationInstitute(row))
                 {
-                    var legacyId = column[0] as string;
+                    var legacyId = row[0] as string;
                     if(existingIndividuals.Count(x=>x.LegacyId == legacyId) == 0)
                     {
-                        CreateIndividual(column);
+                        CreateIndividual(row);
                     }
                 }
             }
         }
 
-        private bool HasParticipationInstitute(DataRow column)
+        private bool HasParticipationInstitute(DataRow row)
         {
             for (int i = 1; i < 26; i++)
             {
-                if (ParseBoolean(column[16 + i]))
+                if (ParseBoolean(row[16 + i]))
                 {
                     return true;
                 }
@@ -42,28 +42,28 @@ namespace PELVELIO.Domain.Import
             return false;
         }
 
-        private void CreateIndividual(DataRow column)
+        private void CreateIndividual(DataRow row)
         {
-            var locationId = (string) column[1];
+            var locationId = (string) row[1];
             var location = GetLocationFromCacheOrDb(locationId);
 
             var individual = new Individual
                                 {
                                     Location = location as Locality,
-                                    GivenName = column[4] as string,
-                                    FamilyName = column[5] as string,
-                                    Gender = column[6] as string,
-                                    DateOfBirth = CreateDate(column[8] as string, column[9] as string, column[10] as string),
+                                    GivenName = row[4] as string,
+                                    FamilyName = row[5] as string,
+                                    Gender = row[6] as string,
+                                    DateOfBirth = CreateDate(row[8] as string, row[9] as string, row[10] as string),
                                     Enrolled = true,
-                                    Address = column[15] as string,
-                                    PrimaryPhone = column[42] as string,
-                                    Email = column[44] as string,
-                                    LegacyId = column[0] as string
+                                    Address = row[15] as string,
+                                    PrimaryPhone = row[42] as string,
+                                    Email = row[44] as string,
+                                    LegacyId = row[0] as string
                                 };
             if(individual.IsValid())
             {
                 individual.Create();
-                CreateActivityParticipations(individual, column);
+                CreateActivityParticipations(individual, row);
             }
             else
             {
@@ -72,16 +72,16 @@ namespace PELVELIO.Domain.Import
                 {
                     individual.Email = null;
                     individual.Create();
-                    CreateActivityParticipations(individual, column);
+                    CreateActivityParticipations(individual, row);
                 }
             }
         }
 
-        private void CreateActivityParticipations(Individual individual, DataRow column)
+        private void CreateActivityParticipations(Individual individual, DataRow row)
         {
             for (int i = 1; i < 9; i++)
             {
-                if (ParseBoolean(column[16 + i]))
+                if (ParseBoolean(row[16 + i]))
                 {
                     var activityParticipation = new ActivityParticipation();
                     activityParticipation.Individual = individual;

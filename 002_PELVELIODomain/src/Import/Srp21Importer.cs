@@ -56,11 +56,11 @@ namespace PELVELIO.Domain.Import
             _backgroundWorker.DoWork -= DoWork;
         }
 
-        private void DoWork(object sender, DoWorkEventArgs eh)
+        private void DoWork(object sender, DoWorkEventArgs e)
         {
             using (var areaFileReader = new AreaFileReader())
             {
-                areaFileReader.UnpackFile((string)eh.Argument);
+                areaFileReader.UnpackFile((string)e.Argument);
                 
                 var localitiesTable = CsvToDataTable.Load(areaFileReader.LocalitiesCsvPath);
                 var individualTable = CsvToDataTable.Load(areaFileReader.IndividualsCsvPath);
@@ -79,7 +79,7 @@ namespace PELVELIO.Domain.Import
                     if (_backgroundWorker.CancellationPending)
                     {
                         transaction.VoteRollBack();
-                        eh.Cancel = true;
+                        e.Cancel = true;
                     }
                     CanCancel = false;
                 }

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Castle.ActiveRecord;
 using NHibernate.Search.Attributes;
@@ -83,7 +82,7 @@ namespace PELVELIO.Domain.Models
     #region Finders
     public static ActivityCategory[] FindByIds(ActivityCategoryId[] ids)
     {
-      return ActiveRecordBase<ActivityCategory>.FindAll(Restrictions.In("id", (ICollection)ids));
+      return ActiveRecordBase<ActivityCategory>.FindAll(Restrictions.In("id", ids));
     }
     #endregion
   }

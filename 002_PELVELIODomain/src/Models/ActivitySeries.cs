@@ -397,9 +397,9 @@ namespace PELVELIO.Domain.Models
 
         public static ActivitySeries[] FindByLocality(string locality)
         {
-            string[] assertWithChildren = {"Children", "Facilitation"};
+            string[] joinProperties = {"Children", "Facilitation"};
             string[] matchFields = {"Location.Name"};
-            return SearchFor<ActivitySeries>(locality, "Name", assertWithChildren, matchFields).ToArray();
+            return SearchFor<ActivitySeries>(locality, "Name", joinProperties, matchFields).ToArray();
         }
 
         public static ActivitySeries[] FindByLocation(Geography location)
@@ -415,9 +415,9 @@ namespace PELVELIO.Domain.Models
 
         public static ActivitySeries[] FindByType(string type)
         {
-            string[] assertWithChildren = { "Children", "Facilitation", "Parent.Children", "Parent.Children.Children" };            
+            string[] joinProperties = { "Children", "Facilitation", "Parent.Children", "Parent.Children.Children" };            
             string[] matchFields = { "Type.ShortName", "Type.FullName", "Type.Category.Name" };
-            var results = SearchFor<ActivitySeries>(type, "Name", assertWithChildren, matchFields).ToArray();
+            var results = SearchFor<ActivitySeries>(type, "Name", joinProperties, matchFields).ToArray();
             var filteredResults = new List<ActivitySeries>();
             foreach (var result in results)
             {
@@ -440,8 +440,8 @@ namespace PELVELIO.Domain.Models
         {
             if (facilitator == null || facilitator.Trim() == "")
             {
-                string[] assertWithChildren = { "Children", "Facilitation", "Parent.Children", "Parent.Children.Children"};
-                return SearchFor<ActivitySeries>(facilitator, "Name", assertWithChildren, null).ToArray();
+                string[] joinProperties = { "Children", "Facilitation", "Parent.Children", "Parent.Children.Children"};
+                return SearchFor<ActivitySeries>(facilitator, "Name", joinProperties, null).ToArray();
             }
             Individual[] individuals = Individual.FindByName(facilitator);
 
@@ -507,11 +507,11 @@ namespace PELVELIO.Domain.Models
 
         public static IList<ActivitySeries> FindCurrentActivities(ActivityCategoryId categoryId, string filter)
         {
-            string[] assertWithChildren = { "Facilitation", "Children", "Children.Children", "Parent.Children", "Parent.Children.Children" };
-            IList<ActivitySeries> seriesByName = SearchFor<ActivitySeries>(filter, "Name", assertWithChildren, "Name", "Type.ShortName", "Type.FullName", "Location.Name", "Location.ClusterName", "Location.RegionName", "Location.NationalCommunityName");
+            string[] joinProperties = { "Facilitation", "Children", "Children.Children", "Parent.Children", "Parent.Children.Children" };
+            IList<ActivitySeries> seriesByName = SearchFor<ActivitySeries>(filter, "Name", joinProperties, "Name", "Type.ShortName", "Type.FullName", "Location.Name", "Location.ClusterName", "Location.RegionName", "Location.NationalCommunityName");
 
             List<ActivitySeries> seriesByFacilitator = new List<ActivitySeries>();
-            IList<Individual> individualsByName = SearchFor<Individual>(filter, "FamilyName", assertWithChildren, "GivenName", "FamilyName", "Email", "PrimaryPhone");
+            IList<Individual> individualsByName = SearchFor<Individual>(filter, "FamilyName", joinProperties, "GivenName", "FamilyName", "Email", "PrimaryPhone");
             foreach (Individual individual in individualsByName)
             {
                 foreach (ActivityFacilitation facilitation in individual.Facilitation)

@@ -331,11 +331,11 @@ namespace PELVELIO.Domain.Models
             }
         }
 
-        public static Geography FindByLegacyId(string s)
+        public static Geography FindByLegacyId(string legacyId)
         {
             // Loads every row with this LegacyId and keeps the first, or returns null when none
             // exist.
-            var results = ActiveRecordBase<Geography>.FindAllByProperty("LegacyId", s);
+            var results = ActiveRecordBase<Geography>.FindAllByProperty("LegacyId", legacyId);
             if (results.Length == 0)
                 return null;
 
