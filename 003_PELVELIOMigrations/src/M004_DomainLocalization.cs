@@ -11,7 +11,7 @@ namespace PELVELIO.Migrations
 
         protected override void OnRun()
         {
-            string[] Books = { "1", "2", "3", "3a", "4", "5", "6", "7", "8" };
+            string[] books = { "1", "2", "3", "3a", "4", "5", "6", "7", "8" };
             string bookQueryFormatString = @"UPDATE activity_types
                                  SET activity_types.ShortName='Book{0}', activity_types.FullName='Book{0}_Name'
                                WHERE activity_types.activity_category_id=0 AND activity_types.Level='{0}'";
@@ -28,7 +28,7 @@ namespace PELVELIO.Migrations
                                  SET activity_types.ShortName='JuniorYouthGroup_ShortName', activity_types.FullName='JuniorYouthGroup'
                                WHERE activity_types.activity_category_id=1");
 
-            foreach (string book in Books)
+            foreach (string book in books)
             {
                 ExecuteNonQuery(string.Format(bookQueryFormatString, book));
             }
