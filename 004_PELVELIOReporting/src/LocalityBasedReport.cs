@@ -9,15 +9,14 @@ namespace PELVELIO.Reporting
         {
             get
             {
-                var p = Parameters;
-                switch (p.GeographicLevel)
+                switch (Parameters.GeographicLevel)
                 {
                     case GeographyType.NationalCommunity:
-                        return Locality.FindByNationalCommunity(((NationalCommunity)Parameters.Location));
+                        return Locality.FindByNationalCommunity((NationalCommunity)Parameters.Location);
                     case GeographyType.Region:
-                        return Locality.FindByRegion(((Region)Parameters.Location));
+                        return Locality.FindByRegion((Region)Parameters.Location);
                     case GeographyType.Cluster:
-                        return Locality.FindByCluster(((Cluster)Parameters.Location));
+                        return Locality.FindByCluster((Cluster)Parameters.Location);
                     case GeographyType.Locality:
                         return new Locality[] { (Locality)Parameters.Location };
                     default:

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Castle.ActiveRecord;
 using PELVELIO.Domain.Models;
@@ -35,7 +36,7 @@ namespace PELVELIO.Reporting
             }
         }
 
-        public override System.Collections.Generic.IEnumerable<ActivitySeries> OriginalDataSource
+        public override IEnumerable<ActivitySeries> OriginalDataSource
         {
             get
             {

@@ -13,9 +13,9 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
         private readonly int _numBooksCompleted;
         private readonly string _currentBook;
 
-        public ActivityReportObject(ActivitySeries activitySeries, ReportParameters p)
+        public ActivityReportObject(ActivitySeries activitySeries, ReportParameters parameters)
         {
-            _categoryId = p.ActivityCategoryId;
+            _categoryId = parameters.ActivityCategoryId;
             _activitySeries = activitySeries;
             _locality = activitySeries.Location;
 

@@ -8,7 +8,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
         private readonly Individual _individual;
         private readonly Locality _locality;
 
-				public IndividualFacilitationReportObject(Individual individual, ReportParameters p)
+				public IndividualFacilitationReportObject(Individual individual, ReportParameters parameters)
         {
             _individual = individual;
 		        _locality = _individual.Location;

@@ -9,7 +9,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
         private readonly Individual _individual;
         private readonly Locality _locality;
 
-        public IndividualHRDReportObject(Individual individual, ReportParameters p)
+        public IndividualHRDReportObject(Individual individual, ReportParameters parameters)
         {
             _individual = individual;
             _locality = _individual.Location;

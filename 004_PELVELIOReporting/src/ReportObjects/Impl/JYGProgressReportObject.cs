@@ -8,16 +8,16 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
         private readonly Individual _individual;
         private readonly ActivitySeries _activitySeries;
         private readonly string _level;
-        private readonly ActivityParticipation _ap;
+        private readonly ActivityParticipation _participation;
         private readonly string _animator;
 
-        public JYGProgressReportObject(ActivityParticipation ap, ReportParameters p)
+        public JYGProgressReportObject(ActivityParticipation participation, ReportParameters parameters)
         {
-            _individual = ap.Individual;
-            _activitySeries = ap.ActivitySeries;
-            _level = ap.ActivityType.Level;
-            _ap = ap;
-            _animator = p.DrillThroughParam;
+            _individual = participation.Individual;
+            _activitySeries = participation.ActivitySeries;
+            _level = participation.ActivityType.Level;
+            _participation = participation;
+            _animator = parameters.DrillThroughParam;
         }
 
         #region IJYGProgressReportObject Members
@@ -128,9 +128,9 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
         {
             if (_level == level)
             {
-                if (_ap.IsCompleted)
+                if (_participation.IsCompleted)
                    return 1;
-                else if (_ap.IsDropped)
+                else if (_participation.IsDropped)
                    return 0;
                else
                    return 2;

@@ -86,7 +86,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
             _activities = activityQuery.Execute();
             _individuals = individualQuery.Execute();
 
-            var x = new HashSet<Individual>();
+            var facilitators = new HashSet<Individual>();
             foreach (ActivitySeries activity in _activities)
             {
                 var currentFacilitators = from f in activity.Facilitation
@@ -94,10 +94,10 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
                                           select f;
                 foreach (ActivityFacilitation f in currentFacilitators)
                 {
-                    x.Add(f.Individual);
+                    facilitators.Add(f.Individual);
                 }
             }
-            _facilitators = x;
+            _facilitators = facilitators;
 
         }
 
@@ -168,7 +168,7 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
                     case GeographyType.Cluster:
                         return _facilitators.Where(x => x.Location.Parent.Equals(_locality.Parent)).Count();
                     case GeographyType.Region:
-                        return _facilitators.Where(x => (x.Location.Parent.Parent).Equals(_locality.Parent.Parent)).Count();
+                        return _facilitators.Where(x => x.Location.Parent.Parent.Equals(_locality.Parent.Parent)).Count();
                     default:
                         return -1;
                 }

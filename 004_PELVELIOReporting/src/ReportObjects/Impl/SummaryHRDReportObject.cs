@@ -10,10 +10,10 @@ namespace PELVELIO.Reporting.ReportObjects.Impl
 {
     public class SummaryHRDReportObject : ISummaryHRDReportObject
     {
-        public SummaryHRDReportObject(Locality locality, ReportParameters p)
+        public SummaryHRDReportObject(Locality locality, ReportParameters parameters)
         {
             _locality = locality;
-            _params = p;
+            _params = parameters;
             var query = new SimpleQuery<Individual>(
                 @"select distinct i 
                     from Individual i

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Xml.Serialization;
-
-using PELVELIO.Reporting.Utility;
 
 namespace PELVELIO.Reporting
 {
