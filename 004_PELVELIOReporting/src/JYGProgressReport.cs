@@ -35,9 +35,9 @@ namespace PELVELIO.Reporting
                     var facParticipations = new List<ActivityParticipation>();
                     if (series.Children != null)
                     {
-                        foreach (var ds in series.Children)
+                        foreach (var book in series.Children)
                         {
-                            facParticipations.AddRange(ds.Participation);
+                            facParticipations.AddRange(book.Participation);
                         }
                     }
                  

@@ -19,8 +19,7 @@ namespace PELVELIO.Reporting
         {
             get
             {
-                var p = Parameters;
-                switch (p.ActivityCategoryId)
+                switch (Parameters.ActivityCategoryId)
                 {
                     case ActivityCategoryId.StudyCircle:
                         return ReportingResources.OngoingStudyCircles;
