@@ -70,7 +70,7 @@ namespace PELVELIO.Presentation.ViewModels
         #region Private Members
 
         private ObservableCollection<ActivityCategoryId> _activityCategoryOptions;
-        private ActivityCategoryId _selectedActivityCateogry = ActivityCategoryId.StudyCircle;
+        private ActivityCategoryId _selectedActivityCategory = ActivityCategoryId.StudyCircle;
         private string _filterCriteria = "";
         private ObservableCollection<CurrentActivityListViewModel> _currentActivities;
         
@@ -126,10 +126,10 @@ namespace PELVELIO.Presentation.ViewModels
 
         public ActivityCategoryId SelectedActivityCategory
         {
-            get { return _selectedActivityCateogry; }
+            get { return _selectedActivityCategory; }
             set
             {
-                _selectedActivityCateogry = value;
+                _selectedActivityCategory = value;
                 NotifyOfPropertyChange(() => SelectedActivityCategory);
 
             }
@@ -271,23 +271,23 @@ namespace PELVELIO.Presentation.ViewModels
             var activity = param as ActivitySeries;
             if (activity != null && CurrentActivities != null)
             {
-                var x = from a in CurrentActivities
+                var matches = from a in CurrentActivities
                      where a.Activity.Equals(activity)
                      select a;
-                var ac = x.FirstOrDefault();
-                if (ac!=null)
+                var currentActivity = matches.FirstOrDefault();
+                if (currentActivity!=null)
                 {
                     using (new SessionScope())
                     {
                         if (ActiveRecordBase<ActivitySeries>.Exists(activity.Id))
                         {
                             var refreshedActivity = ActiveRecordBase<ActivitySeries>.Find(activity.Id);
-                            ac.Activity = refreshedActivity;
-                            ac.Facilitator = refreshedActivity.GetPrimaryFacilitator();
+                            currentActivity.Activity = refreshedActivity;
+                            currentActivity.Facilitator = refreshedActivity.GetPrimaryFacilitator();
                         }
                         else
                         {
-                            CurrentActivities.Remove(ac);
+                            CurrentActivities.Remove(currentActivity);
                         }
 
                     }
@@ -304,14 +304,14 @@ namespace PELVELIO.Presentation.ViewModels
             var individual = param as Individual;
             if (individual != null && CurrentActivities != null)
             {
-                var x = from a in CurrentActivities
+                var matches = from a in CurrentActivities
                         where individual.Equals(a.Facilitator)
                         select a;
-                foreach (var ac in x)
+                foreach (var currentActivity in matches)
                 {
                     using (new SessionScope())
                     {
-                        ac.Facilitator.Refresh();
+                        currentActivity.Facilitator.Refresh();
                     }
                     NotifyOfPropertyChange(() => CurrentActivities);
                 }
@@ -326,12 +326,12 @@ namespace PELVELIO.Presentation.ViewModels
             var individual = param as Individual;
             if (individual != null && CurrentActivities != null)
             {
-                var x = from a in CurrentActivities
+                var matches = from a in CurrentActivities
                         where individual.Equals(a.Facilitator)
                         select a;
-                foreach (var ac in x)
+                foreach (var currentActivity in matches)
                 {
-                        ac.Facilitator=null;
+                        currentActivity.Facilitator=null;
                 }
                 NotifyOfPropertyChange(() => CurrentActivities);
             }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using Castle.ActiveRecord;
 using PELVELIO.Domain.Models;
-using PELVELIO.Presentation.ViewModels;
 using PELVELIO.Presentation.Utility;
 using StructureMap;
 
@@ -847,8 +846,8 @@ namespace PELVELIO.Presentation.ViewModels
             NonDirtyFields.Add("CanAddParticipant");
 
             BookOptions = new ObservableCollection<ActivityTypeItemViewModel>();
-            IEnumerable<ActivityType> beBookType = ActivityType.FindByCategory(ActivityCategory);
-            foreach (ActivityType book in beBookType)
+            IEnumerable<ActivityType> bookTypes = ActivityType.FindByCategory(ActivityCategory);
+            foreach (ActivityType book in bookTypes)
             {
                 BookOptions.Add(new ActivityTypeItemViewModel(book));
             }

@@ -135,8 +135,8 @@ namespace PELVELIO.Presentation.ViewModels
                 SchemaInfo.SetRebuildIndex(true);
                 try
                 {
-                    GPGWrapper g = new GPGWrapper();
-                    g.Encrypt(filePath);
+                    GPGWrapper gpg = new GPGWrapper();
+                    gpg.Encrypt(filePath);
                 }
                 finally
                 {
@@ -156,8 +156,8 @@ namespace PELVELIO.Presentation.ViewModels
                 string file;
                 if (dlgMgr.ShowOpenFileDialog(GlobalRes.RestoreDatabase, GlobalRes.PELVELIOBackupFilterOldAndNew, out file))
                 {
-                    GPGWrapper g = new GPGWrapper();
-                    g.Decrypt(file);
+                    GPGWrapper gpg = new GPGWrapper();
+                    gpg.Decrypt(file);
                     dlgMgr.ShowMessage(GlobalRes.RestoreRestartingPrompt, GlobalRes.RestoreDatabase, MessageBoxButton.OK, MessageBoxImage.Warning);
                     ((IRestartable)(Application.Current)).Restart();
                 }

@@ -18,7 +18,7 @@ namespace PELVELIO.Presentation.ViewModels
         private IList<IndividualActivityHistoryItemViewModel> _allActivityHistoryItems =
             new List<IndividualActivityHistoryItemViewModel>();
 
-        private ActivityCategoryId _selectedActivityCateogry = ActivityCategoryId.Undefined;
+        private ActivityCategoryId _selectedActivityCategory = ActivityCategoryId.Undefined;
         private ActivityHistoryItemFilter _activityHistoryItemFilter;
         private ObservableCollection<ActivityCategoryId> _activityCategoryOptions;
         private IList<IndividualCourseItemViewModel> _allCourses = new List<IndividualCourseItemViewModel>();
@@ -329,10 +329,10 @@ namespace PELVELIO.Presentation.ViewModels
 
         public ActivityCategoryId SelectedActivityCategory
         {
-            get { return _selectedActivityCateogry; }
+            get { return _selectedActivityCategory; }
             set
             {
-                _selectedActivityCateogry = value;
+                _selectedActivityCategory = value;
                 NotifyOfPropertyChange(() => SelectedActivityCategory);
                 NotifyOfPropertyChange(() => Courses);
             }

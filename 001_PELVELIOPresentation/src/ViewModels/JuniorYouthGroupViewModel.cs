@@ -279,8 +279,8 @@ namespace PELVELIO.Presentation.ViewModels {
                 JuniorYouthGroupBookPopupViewModel popup
                         = new JuniorYouthGroupBookPopupViewModel(activity);
                 popup.BookSelected += this.Popup_BookSelected;
-                var wm = ObjectFactory.GetInstance<IDialogManager>();
-                wm.ShowModalDialog(popup, 250, 250);
+                var dialogManager = ObjectFactory.GetInstance<IDialogManager>();
+                dialogManager.ShowModalDialog(popup, 250, 250);
             }
         }
 
@@ -290,8 +290,8 @@ namespace PELVELIO.Presentation.ViewModels {
         /// </summary>
         /// <param name="activitySeries"></param>
         public void RemoveActivityHistoryItem(ActivitySeries activitySeries) {
-            var wm = ObjectFactory.GetInstance<IDialogManager>();
-            var result = wm.ShowMessage(ActivityRes.RemoveStudyHistoryItemConfirmation, 
+            var dialogManager = ObjectFactory.GetInstance<IDialogManager>();
+            var result = dialogManager.ShowMessage(ActivityRes.RemoveStudyHistoryItemConfirmation, 
                                         GlobalRes.Warning, MessageBoxButton.YesNo, MessageBoxImage.Warning);
             if ( result == MessageBoxResult.Yes ) {
                 this.ActivitySeries.RemoveChildActivity(activitySeries);
@@ -313,8 +313,8 @@ namespace PELVELIO.Presentation.ViewModels {
         [Dependencies("SelectedParticipationBook", "Participants")]
         public void CopyParticipants() {
             JYGCopyParticipantsViewModel popup = new JYGCopyParticipantsViewModel(this);
-            var wm = ObjectFactory.GetInstance<IDialogManager>();
-            wm.ShowModalDialog(popup, 250, 350);
+            var dialogManager = ObjectFactory.GetInstance<IDialogManager>();
+            dialogManager.ShowModalDialog(popup, 250, 350);
             if ( popup.DoCopy ) {
                 this.SelectedParticipationBook.Activity.SetParticipants(popup.ParticipantList);
                 this.NotifyOfPropertyChange(() => this.Participants);
@@ -328,8 +328,8 @@ namespace PELVELIO.Presentation.ViewModels {
                    this._participants.Count == 0;
         }
         public override void RemoveParticipant(Object individual) {
-            var wm = ObjectFactory.GetInstance<IDialogManager>();
-            var result = wm.ShowMessage(ActivityRes.RemoveParticipantConfirmation,
+            var dialogManager = ObjectFactory.GetInstance<IDialogManager>();
+            var result = dialogManager.ShowMessage(ActivityRes.RemoveParticipantConfirmation,
                                         GlobalRes.Warning, MessageBoxButton.YesNo, MessageBoxImage.Warning);
             if ( result == MessageBoxResult.Yes ) {
                 this.RemoveParticipant(this.SelectedParticipationBook.Activity, (Individual)individual, true);

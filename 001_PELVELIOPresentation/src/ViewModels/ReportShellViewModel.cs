@@ -337,21 +337,21 @@ namespace PELVELIO.Presentation.ViewModels {
         }
 
         private void ExportToExcel() {
-            var renderingExtenstions = TargetReport.ListRenderingExtensions();
-            var excelExtenstion = renderingExtenstions.First( x => x.Name == "Excel" );
-            ReportViewer.ExportDialog( excelExtenstion );
+            var renderingExtensions = TargetReport.ListRenderingExtensions();
+            var excelExtension = renderingExtensions.First( x => x.Name == "Excel" );
+            ReportViewer.ExportDialog( excelExtension );
         }
 
         private void ExportToPdf() {
-            var renderingExtenstions = TargetReport.ListRenderingExtensions();
-            var pdfExtenstion = renderingExtenstions.First( x => x.Name == "PDF" );
-            ReportViewer.ExportDialog( pdfExtenstion );
+            var renderingExtensions = TargetReport.ListRenderingExtensions();
+            var pdfExtension = renderingExtensions.First( x => x.Name == "PDF" );
+            ReportViewer.ExportDialog( pdfExtension );
         }
 
         private void ExportToWord() {
-            var renderingExtenstions = TargetReport.ListRenderingExtensions();
-            var wordExtenstion = renderingExtenstions.First( x => x.Name == "WORD" );
-            ReportViewer.ExportDialog( wordExtenstion );
+            var renderingExtensions = TargetReport.ListRenderingExtensions();
+            var wordExtension = renderingExtensions.First( x => x.Name == "WORD" );
+            ReportViewer.ExportDialog( wordExtension );
         }
 
         protected override void OnInitialize() {

@@ -107,8 +107,8 @@ namespace PELVELIO.Presentation.ViewModels
 
         public override bool CanShutdown()
         {
-            IRestartable r = ObjectFactory.GetInstance<IRestartable>();
-            if (r.Restarting) return true;
+            IRestartable restartable = ObjectFactory.GetInstance<IRestartable>();
+            if (restartable.Restarting) return true;
 
             bool canShutdown = true;
             foreach (var item in Presenters)

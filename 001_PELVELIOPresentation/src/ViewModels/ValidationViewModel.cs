@@ -121,8 +121,8 @@ namespace PELVELIO.Presentation.ViewModels
         {
             string errMessage = null;
             model.IsValid();
-            string modelpPopertyName = GetDomainValidationPropertyName(propertyName);
-            PropertyInfo p = model.GetType().GetProperty(modelpPopertyName);
+            string modelPropertyName = GetDomainValidationPropertyName(propertyName);
+            PropertyInfo p = model.GetType().GetProperty(modelPropertyName);
             if (p != null && model.PropertiesValidationErrorMessages != null)
             {
                 var list = model.PropertiesValidationErrorMessages[p] as System.Collections.ArrayList;
@@ -161,16 +161,16 @@ namespace PELVELIO.Presentation.ViewModels
         /// </summary>
         private string GetDomainValidationPropertyName(string viewModelPropertyName)
         {
-            string modelpPopertyName = viewModelPropertyName;
+            string modelPropertyName = viewModelPropertyName;
             PropertyInfo viewModelProperty = GetType().GetProperty(viewModelPropertyName);
             DomainValidationPropertyAttribute attribute =
                   Attribute.GetCustomAttribute(viewModelProperty, typeof(DomainValidationPropertyAttribute))
                     as DomainValidationPropertyAttribute;
             if (attribute != null)
             {
-                modelpPopertyName = attribute.Name;
+                modelPropertyName = attribute.Name;
             }
-            return modelpPopertyName;
+            return modelPropertyName;
         }
         #endregion
     }
